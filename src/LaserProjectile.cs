@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LaserProjectile : ProjectilBase {
+
+	protected override void Hit()
+	{
+		
+	}
+	
+}

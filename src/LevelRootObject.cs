@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LevelRootObject : MonoBehaviour {
+	public string levelID = string.Empty;
+
+	void Awake() {
+		StaticData.RegisterSelfAndDeleteLast(this);
+	}
+}

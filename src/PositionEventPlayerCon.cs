@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PositionEventPlayerCon : PositionEventBase {
+	[SerializeField]
+	private bool hasControl = true;
+
+	public override void RunEvent (){
+		base.RunEvent ();
+		StaticData.playerHasControl = hasControl;
+	}
+}

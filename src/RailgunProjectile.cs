@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class RailgunProjectile : ProjectilBase {
+
+	protected override void Hit ()
+	{
+		base.Hit ();
+	}
+
+}

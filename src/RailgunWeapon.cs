@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class RailgunWeapon : WeaponControllerBase {
+	
+	protected virtual void Awake () {
+	
+	}
+	
+	void Start () {
+		
+	}
+}
