@@ -176,7 +176,7 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
         public LoadLevelImage(int leveli)
         {
             level = leveli;
-            imageURL = "http://cdn.levelcontent.example/levelsdata/levelload-" + leveli.ToString() + ".png";
+            imageURL = WebServiceController.serverURL + "levelsdata/levelload-" + leveli.ToString() + ".png";
             localFileName = Application.persistentDataPath + "levelload-" + leveli.ToString() + ".png";
             PolyPrefs.CreateIfMissing("loadimg-" + leveli.ToString(), false);
         }

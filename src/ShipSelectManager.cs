@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using Assets.Scripts.ValnenexLib.Utility;
+using Json = Assets.Scripts.PolyLib.Utility.Json;
 
 using UnityEngine;
 
@@ -42,7 +42,7 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
     public int shipPurchaseCost = 30000;
 
 
-    public ValnenexGUINotificationBox messageBox;
+    public PolyGUINotificationBox messageBox;
 
     public GameObject hangarIntro;
     public GameObject hangarIntro2;
@@ -53,8 +53,8 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
     public AudioSource closeWindowAS;
     public AudioSource missionSelectAS;
 
-    public ValnenexGUINotificationBox n5PurcahseScreen;
-    public ValnenexGUINotificationBox d13PurchaseScreen;
+    public PolyGUINotificationBox n5PurcahseScreen;
+    public PolyGUINotificationBox d13PurchaseScreen;
     private float curCoinStep = 2.0f;
 
     public UISprite healthOuterBox;
@@ -128,12 +128,12 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
         InitShipIcons();
         UpdateUpgrades();
 
-        ValnenexPersistMusic.PlaySong(menuMusic,true);
+        PolyPersistMusic.PlaySong(menuMusic,true);
 
         AdColonyController.Init();
         AdColonyController.ClearReceivers();
         AdColonyController.RegisterReceiver(this);
-        nextAdTime_ = DateTime.Parse(ValnenexPrefs.GetString("nextAdTime"),cultureInfo_);
+        nextAdTime_ = DateTime.Parse(PolyPrefs.GetString("nextAdTime"),cultureInfo_);
         if (nextAdTime_ < System.DateTime.Now && AdColonyController.AdAvailable() ) {
             adIconLabel.text = adPayout.ToString("N0");
             adIconAvail.SetActive(true);
@@ -153,7 +153,7 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             adAvailable_ = false;
         }
 
-        nextFbTime_ = DateTime.Parse(ValnenexPrefs.GetString("nextFbTime"), cultureInfo_);
+        nextFbTime_ = DateTime.Parse(PolyPrefs.GetString("nextFbTime"), cultureInfo_);
         if (nextFbTime_ < DateTime.Now) {
             fbLabel.text = fbPayout.ToString("N0");
             fbLabel.color = payoutColor;
@@ -172,15 +172,15 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
         }
 
 
-        userCoinLabel.text = ValnenexPrefs.GetLong("credits").ToString("N0");
+        userCoinLabel.text = PolyPrefs.GetLong("credits").ToString("N0");
 
         coinCountStep = 1 / coinCountSpeed;
 
-        if (ValnenexPrefs.GetBool("showHangarIntro")) {
-            ValnenexPrefs.SetBool("showHangarIntro",false);
+        if (PolyPrefs.GetBool("showHangarIntro")) {
+            PolyPrefs.SetBool("showHangarIntro",false);
             hangarIntro.SetActive(true);
             hangarIntro2.SetActive(true);
-            ValnenexPrefs.Flush();
+            PolyPrefs.Flush();
         }
 
         UpdateHealthStatus();
@@ -189,12 +189,12 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
     void InitShipIcons() {
         //Disable the ship locks and 'greys' where the avail status is set, then enable the appropriate sprite and deselect others.
         for (int i = 0; i < 3; i++) {
-            shipLocks[i].gameObject.SetActive(!ValnenexPrefs.GetBool("ship" + (i+1).ToString() + "-available"));
+            shipLocks[i].gameObject.SetActive(!PolyPrefs.GetBool("ship" + (i+1).ToString() + "-available"));
             shipGreys[i].gameObject.SetActive(true);
             shipSelecteds[i].gameObject.SetActive(false);
         }
 
-        curSelectedShip = ValnenexPrefs.GetInt("lastship");
+        curSelectedShip = PolyPrefs.GetInt("lastship");
         shipGreys[curSelectedShip-1].gameObject.SetActive(false); //outline helps better define selected ship.
         shipSelecteds[curSelectedShip-1].gameObject.SetActive(true);
 
@@ -238,18 +238,18 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
         else if (gbi.strValue == "purchase-ok") {
             if (curUpgradeValue >= 0) {
                 Debug.Log("Bought Upgrade!");
-                long curCoins = ValnenexPrefs.GetLong("credits");
+                long curCoins = PolyPrefs.GetLong("credits");
                 if (curCoins < curUpgradePurchaseCost) {
                     return;
                 }
                 oldCoinCount = curCoins;
                 newCoinCount = curCoins - curUpgradePurchaseCost;
-                ValnenexPrefs.SetLong("credits", newCoinCount);
+                PolyPrefs.SetLong("credits", newCoinCount);
                 curCoinStep = 0;
                 purchaseAS.Play();
                 string pref = "ship" + curSelectedShip.ToString() + "-upgrade" + curUpgradePurchaseID.ToString() + "-level" + curUpgradeLevel.ToString();
-                ValnenexPrefs.SetBool(pref, true);
-                ValnenexPrefs.Flush();
+                PolyPrefs.SetBool(pref, true);
+                PolyPrefs.Flush();
                 UpdateUpgrades();
                 curUpgradeLevel = -1;
                 curUpgradePurchaseCost = -1;
@@ -273,10 +273,10 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             curUpgradeValue = -1;
         }
         else if (gbi.strValue == "n5purchase-ok") {
-            long curCoins = ValnenexPrefs.GetLong("credits");
+            long curCoins = PolyPrefs.GetLong("credits");
             if (curCoins < shipPurchaseCost) {
                 cantPurchaseAS.Play();
-                messageBox.Show("Insufficient Funds", "You currently do not have enough credits for this ship", ValnenexGUINotificationBox.BoxType.YesOrNo,this);
+                messageBox.Show("Insufficient Funds", "You currently do not have enough credits for this ship", 1,this);
                 return;
             }
             purchaseAS.Play();
@@ -284,9 +284,9 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             curCoinStep = 0;
             newCoinCount = newCoins;
             oldCoinCount = curCoins;
-            ValnenexPrefs.SetLong("credits", newCoinCount);
-            ValnenexPrefs.SetBool("ship2-available", true);
-            ValnenexPrefs.Flush();
+            PolyPrefs.SetLong("credits", newCoinCount);
+            PolyPrefs.SetBool("ship2-available", true);
+            PolyPrefs.Flush();
             InitShipIcons();
             SteelAchievements.RunCheckOnGroup("General");
 
@@ -295,10 +295,10 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             closeWindowAS.Play();
         }
         else if (gbi.strValue == "d13purchase-ok") {
-            long curCoins = ValnenexPrefs.GetLong("credits");
+            long curCoins = PolyPrefs.GetLong("credits");
             if (curCoins < shipPurchaseCost) {
                 cantPurchaseAS.Play();
-                messageBox.Show("Insufficient Funds", "You currently do not have enough credits for this ship", ValnenexGUINotificationBox.BoxType.YesOrNo, this);
+                messageBox.Show("Insufficient Funds", "You currently do not have enough credits for this ship", 1, this);
                 return;
             }
 
@@ -307,25 +307,25 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             curCoinStep = 0;
             newCoinCount = newCoins;
             oldCoinCount = curCoins;
-            ValnenexPrefs.SetLong("credits", newCoinCount);
-            ValnenexPrefs.SetBool("ship3-available", true);
+            PolyPrefs.SetLong("credits", newCoinCount);
+            PolyPrefs.SetBool("ship3-available", true);
             InitShipIcons();
             SteelAchievements.RunCheckOnGroup("General");
-            ValnenexPrefs.Flush();
+            PolyPrefs.Flush();
         }
         else if (gbi.strValue == "d13purchase-cancel") {
             closeWindowAS.Play();
         }
         else if (gbi.strValue == "repairadbutton") {
-            ValnenexPrefs.SetInt("death-count",0);
-            ValnenexPrefs.Flush();
+            PolyPrefs.SetInt("death-count",0);
+            PolyPrefs.Flush();
             wasRepairAd = true;
             AdColonyController.ShowAd();
         }
     }
 
     void ShipSelected(int shipID) {
-        if (ValnenexPrefs.GetBool("ship" + shipID + "-available")) {
+        if (PolyPrefs.GetBool("ship" + shipID + "-available")) {
             if (curSelectedShip == shipID) return;
             if (shipAnimating) return;
             shipSelecteds[curSelectedShip - 1].gameObject.SetActive(false);
@@ -336,20 +336,20 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
 
             if (curSelectedShip == 1) {
                 StaticData.selectedShip = "A11";
-                ValnenexPrefs.SetInt("lastship", 1);
+                PolyPrefs.SetInt("lastship", 1);
                 StartCoroutine(MoveShipOutAndChange(a11DisplayRoot));
             }
             else if (curSelectedShip == 2) {
                 StaticData.selectedShip = "N5";
-                ValnenexPrefs.SetInt("lastship", 2);
+                PolyPrefs.SetInt("lastship", 2);
                 StartCoroutine(MoveShipOutAndChange(n5DisplayRoot));
             }
             else {
                 StaticData.selectedShip = "D13";
-                ValnenexPrefs.SetInt("lastship", 3);
+                PolyPrefs.SetInt("lastship", 3);
                 StartCoroutine(MoveShipOutAndChange(d13DisplayRoot));
             }
-            ValnenexPrefs.Flush();
+            PolyPrefs.Flush();
             UpdateUpgrades();
         }
         else if (shipID == 2) { 
@@ -381,7 +381,7 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             upgradeControllers[i].ssm = this;  //pass in a ref to this manager so the upgradeController can report upgrade clicks back.
             int curUpLevel = -1;
             for (int j = 0; j < 5; j++) {
-                if (ValnenexPrefs.GetBool("ship" + curSelectedShip.ToString() + "-upgrade" + (i+1).ToString() + "-level" + (j+1).ToString())) {
+                if (PolyPrefs.GetBool("ship" + curSelectedShip.ToString() + "-upgrade" + (i+1).ToString() + "-level" + (j+1).ToString())) {
                     curUpLevel++;
                     continue;
                 }
@@ -439,9 +439,9 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
     }
 
     public void UpgradeClicked(int upgradeID, int level, float upgradeValue, int costRequired) {
-        long curCoins = ValnenexPrefs.GetLong("credits");
+        long curCoins = PolyPrefs.GetLong("credits");
         if (curCoins < costRequired) {
-            messageBox.Show("Insufficient Funds", "You currently do not have enough credits for this upgrade", ValnenexGUINotificationBox.BoxType.YesOrNo,this);
+            messageBox.Show("Insufficient Funds", "You currently do not have enough credits for this upgrade", 1,this);
             curUpgradePurchaseCost = -1;
             curUpgradePurchaseID = -1;
             curUpgradeValue = -1;
@@ -455,7 +455,7 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
         curUpgradeValue = upgradeValue;
         curUpgradeLevel = level;
         string s = "Purchase upgrade for " + curUpgradePurchaseCost.ToString() + " credits?";
-        messageBox.Show("Verify Purchase", s, ValnenexGUINotificationBox.BoxType.YesOrNo,this);
+        messageBox.Show("Verify Purchase", s, 1,this);
     }
 
     public void OnV4CResult(bool success, string currencyName, int currencyReward) {
@@ -471,15 +471,15 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
                 DateTime now = System.DateTime.Now;
                 now = now.AddMinutes(timeBetweenAds);
                 nextAdTime_ = now;
-                ValnenexPrefs.SetString("nextAdTime",now.ToString(cultureInfo_));
+                PolyPrefs.SetString("nextAdTime",now.ToString(cultureInfo_));
                 adIconLabel.color = countdownColor;
                 adAvailable_ = false;
 
                 curCoinStep = 0;
-                oldCoinCount = ValnenexPrefs.GetLong("credits");
+                oldCoinCount = PolyPrefs.GetLong("credits");
                 newCoinCount = oldCoinCount + adPayout;
-                ValnenexPrefs.SetLong("credits", newCoinCount);
-                ValnenexPrefs.Flush();
+                PolyPrefs.SetLong("credits", newCoinCount);
+                PolyPrefs.Flush();
             }
     }
 
@@ -586,17 +586,17 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
     }
 
     void FacebookInviteSuccess(int invited) {
-        oldCoinCount = ValnenexPrefs.GetLong("credits");
+        oldCoinCount = PolyPrefs.GetLong("credits");
         newCoinCount = oldCoinCount + ((Math.Min(invited,5)) *fbPayout);
-        ValnenexPrefs.SetLong("credits", newCoinCount);
-        ValnenexPrefs.Flush();
+        PolyPrefs.SetLong("credits", newCoinCount);
+        PolyPrefs.Flush();
         curCoinStep = 0;
         fbIconCollider.enabled = false;
         DateTime now = System.DateTime.Now;
         now = now.AddMinutes(timeBetweenFb);
         nextFbTime_ = now;
-        ValnenexPrefs.SetString("nextFbTime", now.ToString(cultureInfo_));
-        ValnenexPrefs.Flush();
+        PolyPrefs.SetString("nextFbTime", now.ToString(cultureInfo_));
+        PolyPrefs.Flush();
         fbLabel.color = countdownColor;
         fbAvailable_ = false;
     }
@@ -606,12 +606,12 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
         if (nextHealthUpdate > Time.time) return;
 
         nextHealthUpdate = Time.time + healthUpdateTime;
-        int deathCount = ValnenexPrefs.GetInt("death-count");
+        int deathCount = PolyPrefs.GetInt("death-count");
 
         if (deathCount >= 30) {
             deathCount = 30;
-            ValnenexPrefs.SetInt("death-count",30);
-            ValnenexPrefs.Flush();
+            PolyPrefs.SetInt("death-count",30);
+            PolyPrefs.Flush();
         }
 
         int healthLevel = 0;
@@ -631,21 +631,21 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             healtherFillBox.color = healthStatusColors[healthLevel];
             healtherFillBox.color -= new Color(0,0,0,0.5f);
             healthPercent.text = (100 - (healthLevel * 10)).ToString() + "%";
-            string shouldIncrementAt = ValnenexPrefs.GetString("next-health-tickup");
+            string shouldIncrementAt = PolyPrefs.GetString("next-health-tickup");
 
             if (shouldIncrementAt == "NONE") {
                 DateTime now = System.DateTime.Now;
                 DateTime start = now;
                 now = now.AddMinutes(repairTime);
-                ValnenexPrefs.SetString("next-health-tickup", now.ToString(cultureInfo_));
-                ValnenexPrefs.Flush();
+                PolyPrefs.SetString("next-health-tickup", now.ToString(cultureInfo_));
+                PolyPrefs.Flush();
                 repairRoot.SetActive(true);
                 TimeSpan span = now - start;
                 repairTimerLabel.text = span.Minutes.ToString() + " : " + span.Seconds.ToString();
             }
             else {
                 DateTime now = System.DateTime.Now;
-                nextRepairTime = DateTime.Parse(ValnenexPrefs.GetString("next-health-tickup"), cultureInfo_);
+                nextRepairTime = DateTime.Parse(PolyPrefs.GetString("next-health-tickup"), cultureInfo_);
                 TimeSpan span = nextRepairTime - now;
                 int mins = span.Minutes;
                 if (mins < 0) mins = 0;
@@ -655,14 +655,14 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
                     deathCount -= 5;
                     if (deathCount <= 0) { //totally repaired
                         deathCount = 0;
-                        ValnenexPrefs.SetString("next-health-tickup","NONE");
+                        PolyPrefs.SetString("next-health-tickup","NONE");
                     }
                     else {
                         now = now.AddMinutes(repairTime);
-                        ValnenexPrefs.SetString("next-health-tickup", now.ToString(cultureInfo_));
+                        PolyPrefs.SetString("next-health-tickup", now.ToString(cultureInfo_));
                     }
-                    ValnenexPrefs.SetInt("death-count", deathCount);
-                    ValnenexPrefs.Flush();
+                    PolyPrefs.SetInt("death-count", deathCount);
+                    PolyPrefs.Flush();
                 }
                 else {
                     repairTimerLabel.text = mins.ToString() + ":" + secs.ToString("D2");

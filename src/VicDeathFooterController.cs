@@ -112,8 +112,8 @@ public class VicDeathFooterController : MonoBehaviour,IAdColonyNotification,IGen
             long newCoins = (long)ccoinCount;
             long payout = (long)ccoinCount - (long)fromCoinCount;
 
-            ValnenexPrefs.SetLong("credits", ValnenexPrefs.GetLong("credits") + newCoins);
-            ValnenexPrefs.Flush();
+            PolyPrefs.SetLong("credits", PolyPrefs.GetLong("credits") + payout);
+            PolyPrefs.Flush();
         }
         if (optCameOverControl) {
             optCameOverControl.ResumeCountdown();

@@ -1,0 +1,5 @@
+public enum CAMERASPACE
+{
+	ORTHO,
+	PERSP
+}

@@ -1,0 +1,4 @@
+public interface IClickTouchForward
+{
+	void ClickTouched();
+}

@@ -1,0 +1,4 @@
+public interface IGenericButton
+{
+	void ButtonClicked(GenericButtonInterface gbi);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ITriggerForward
+{
+	void TriggerForwardEnter(Collider c);
+}

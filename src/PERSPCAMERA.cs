@@ -1,0 +1,5 @@
+public enum PERSPCAMERA
+{
+	GROUND,
+	TOP
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+// Pauses every playing sound (around a video ad) and plays them again afterwards.
+public static class ValnenexAllSounds
+{
+	private static List<AudioSource> paused = new List<AudioSource>();
+	
+	public static void SaveStatesAndPauseSounds()
+	{
+		foreach(GameObject go in EngineHost.AllObjects())
+		{
+			foreach(AudioSource source in go.GetComponents<AudioSource>())
+			{
+				if(source.isPlaying)
+				{
+					source.Pause();
+					paused.Add(source);
+				}
+			}
+		}
+	}
+	
+	public static void Resume()
+	{
+		foreach(AudioSource source in paused)
+		{
+			if(source != null)
+				source.Play();
+		}
+		paused.Clear();
+	}
+}
