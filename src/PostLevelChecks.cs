@@ -22,14 +22,13 @@ public class PostLevelChecks :  MonoBehaviour {
 			PolyPrefs.SetInt("player-wins",PolyPrefs.GetInt("player-wins") + 1);
 			StaticData.curLevelBeat = true;
 		}else{
-			PolyPrefs.SetInt("player-deaths",PolyPrefs.GetInt("player-deaths") + 1);
 			StaticData.curLevelBeat = false;
 		}
 
 		PolyPrefs.SetLong("credits",PolyPrefs.GetLong("credits") + StaticData.coinPickedUp);
 		PolyPrefs.SetLong("damage-dealt",PolyPrefs.GetLong("damage-dealt") + StaticData.damageCaused);
 
-		PolyPrefs.SetInt("touch-damage",StaticData.totalTouchEnemyDamage);
+		PolyPrefs.SetInt("touch-damage",PolyPrefs.GetInt("touch-damage") + StaticData.totalTouchEnemyDamage);
 
 		for(int i =0; i < StaticData.secretIDsFound.Count; i++){
 			PolyPrefs.SetBool(StaticData.secretIDsFound[i],true);

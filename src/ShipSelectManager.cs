@@ -670,6 +670,7 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             }
         }
         else {
+            StaticData.curShipHealth = 10;
             repairRoot.SetActive(false);
             repairAdButton.SetActive(false);
             healthOuterBox.color = healthStatusColors[healthLevel];

@@ -13,7 +13,8 @@ using System.Threading.Tasks;
 
 namespace UnityEngine {
 public class WWW : CustomYieldInstruction, IDisposable {
-	static readonly HttpClient http = new HttpClient();
+	// at most 4 connections a server: python's http.server (the server stand-in) drops what overflows its small backlog
+	static readonly HttpClient http = new HttpClient(new SocketsHttpHandler { MaxConnectionsPerServer = 4 });
 	readonly CancellationTokenSource cts = new CancellationTokenSource();
 	volatile bool done, aborted;
 	float prog;
@@ -72,7 +73,13 @@ public class WWW : CustomYieldInstruction, IDisposable {
 			else data = await File.ReadAllBytesAsync(u.LocalPath, ct);
 			return;
 		}
-		using HttpResponseMessage r = await http.GetAsync(u, HttpCompletionOption.ResponseHeadersRead, ct);
+		HttpResponseMessage got = null;
+		// that server also closes a connection unanswered now and then (even within the limit): ask again
+		for (int tries = 0; got == null; tries++) {
+			try { got = await http.GetAsync(u, HttpCompletionOption.ResponseHeadersRead, ct); }
+			catch (HttpRequestException e) when (tries < 5 && e.HttpRequestError == HttpRequestError.ResponseEnded) { await Task.Delay(20, ct); }
+		}
+		using HttpResponseMessage r = got;
 		long total = r.Content.Headers.ContentLength ?? -1;
 		using Stream s = await r.Content.ReadAsStreamAsync(ct);
 		MemoryStream m = new MemoryStream();
