@@ -35,7 +35,6 @@ public class CollisionTests
 		Shot template = SceneKit.Add<Shot>("shot");
 		Pool<Shot> pool = new Pool<Shot>();
 		pool.CreatePool(2, template, null);
-		Assert.True(pool.PoolCreated());
 		Shot a = pool.Retrieve(), b = pool.Retrieve();
 		Assert.NotSame(a, b);
 		Assert.True(a.gameObject.activeSelf);

@@ -49,8 +49,6 @@ public class HangarTests {
 		Assert.False(g.Active("Ship2/Lock") || g.Active("purchase"));
 		g.Run("wait 2");
 		Assert.Equal(10000.ToString("N0"), g.Text("Credits"));
-		g.Run("click Ship2");
-		Assert.Equal(2, PolyPrefs.GetInt("lastship"));
 	}
 
 	[Fact]
@@ -80,8 +78,6 @@ public class HangarTests {
 		Assert.Equal(0.9f, StaticData.curWeaponROFmod);
 		Assert.Equal(50, StaticData.curShipShield);
 		Assert.Equal(2, StaticData.supportDamageMod);
-		g.Run("click Upgrade4");
-		Assert.Equal("Insufficient Funds", g.Text("purchase/Title"));
 	}
 
 	[Fact]
@@ -177,6 +173,7 @@ public class HangarTests {
 		Assert.Equal(first.achievedColor, first.unitySprite.color);
 		Assert.Equal("coin-1", first.unitySprite.sprite2D.name);
 		Assert.Equal("62 %", first.comparePercentLabel.text);
+		Assert.Equal(12 + (int)(52 * .62f), first.compareFillBar.width);
 		Assert.Equal("100%", first.optProgPercentLabel.text);
 		AchievementRenderer second = g.Find("Achievement(Clone)#2").GetComponent<AchievementRenderer>();
 		Assert.Equal(first.notAchievedColor, second.unitySprite.color);

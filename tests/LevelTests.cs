@@ -130,6 +130,7 @@ public class LevelTests {
 			return F<bool>(scout, "alreadyDied");
 		}, 15));
 		Assert.Equal(new[] { (2, 6), (1, 6), (0, 6), (0, 5), (0, 4), (0, 3), (0, 2), (0, 1), (0, 0) }, seen);
+		Assert.Equal(0, F<Transform>(scout, "optHealthBar").localScale.y);   // the health bar ran down
 		Assert.Equal(5, Count("Coin(Clone)"));
 		Assert.True(g.Active("Scout/Wreck") && !g.Active("Scout/Mesh") && g.Active("Scout/Explosion"));
 		Assert.Equal((1, 60, 6), (StaticData.enemiesDestroyed, StaticData.currentLevelScore, StaticData.damageCaused));
@@ -170,6 +171,7 @@ public class LevelTests {
 		Func<int> shield = () => F<int>(Ship, "curShipShield"), health = () => F<int>(Ship, "curShipHealth");
 		Assert.True(Fly(g, () => shield() < 3, 10));   // the scout's shots
 		Assert.Equal(3, health());
+		Assert.Equal(30 * shield(), Ship.shieldBarT.localEulerAngles.z, 0);   // the HUD's shield bar
 
 		// out of the line of fire the shield comes back
 		Vector3 s = OnScreen(Ship.translateContainer);
@@ -182,13 +184,16 @@ public class LevelTests {
 		g.Run("drag " + At(s));
 		g.Frames(15);
 		g.Run("release");
-		List<int> hp = new List<int> { 3 };
+		List<int> hp = new List<int> { 3 }, bar = new List<int>();
 		Assert.True(Fly(g, () => {
-			if (health() != hp[hp.Count - 1])
+			if (health() != hp[hp.Count - 1]) {
 				hp.Add(health());
+				bar.Add(Mathf.RoundToInt(Ship.healthBarT.localEulerAngles.z));
+			}
 			return health() <= 0;
 		}, 15));
 		Assert.Equal(new[] { 3, 2, 1, 0 }, hp.Select(h => Math.Max(h, 0)));
+		Assert.Equal(new[] { 18, 9, 0 }, bar);   // the HUD's health bar, 90 at the full 10
 		Assert.Equal(0, shield());
 		Assert.False(Ship.enabled || Ship.rotateContainer.gameObject.activeSelf);
 		Assert.Equal(1, PolyPrefs.GetInt("player-deaths"));

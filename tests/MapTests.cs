@@ -67,12 +67,14 @@ public class MapTests {
 	[Fact]
 	public void J11_MissionMapLoadsLevels() {
 		GameHost g = Map();
+		Assert.True(g.Until(() => PolyPrefs.GetBool("loadimg-1")));
 		g.Run("click Level1");
 		g.Run("click Easy");
 		g.Run("wait 0.7");
 		Assert.True(g.Active("PreparingMessage"));
 		g.Run("wait 1.1");
 		Assert.True(g.Active("LoadScreen"));
+		Assert.Equal(4, g.Find("LoadAtlas").GetComponent<UIAtlas>().spriteMaterial.mainTexture.width);   // J12: the downloaded 4x4 image
 		Assert.Contains("scene: level-1-1", g.Run("wait 1"));
 
 		g = Map(() => Unlock("level-2-1"));

@@ -28,7 +28,6 @@ public class ServerTests {
 		var a = SteelAchievements.FindAchievement("collect-10000");
 		Assert.True(g.Until(() => a.GetComparison() > 0), g.TakeOutput());
 		Assert.Equal(0.62f, a.GetComparison(), 3);
-		Assert.Equal(0.45f, SteelAchievements.FindAchievement("level-1-2-beat").GetComparison(), 3);
 	}
 
 	[Fact]

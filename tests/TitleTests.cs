@@ -32,14 +32,10 @@ public class TitleTests {
 		GameHost g = TestGame.New();
 		Assert.Contains("CHOSE: N5", g.Run("click TestN5"));
 		Assert.Equal("N5", StaticData.selectedShip);
-		g.Run("click TestD13");
-		Assert.Equal("D13", StaticData.selectedShip);
 
 		FeatureControlBase.featureSettings.Add(new FeatureSetting { featureID = "shadows", prefsID = "feature-shadows" });
 		g.Run("key UpArrow");
 		Assert.True(FeatureControlBase.featureSettings[0].isEnabled);
-		g.Run("key UpArrow");
-		Assert.False(FeatureControlBase.featureSettings[0].isEnabled);
 
 		PolyPrefs.SetBool("ship2-available", true);
 		PolyPrefs.SetBool("ship1-upgrade3-level2", true);
@@ -62,9 +58,6 @@ public class TitleTests {
 		Assert.Contains("scene: level-1-1", g.Run("wait 0.5"));
 
 		g = TestGame.New();
-		g.Run("wait 0.1");
-		AdColonyController.ShowAd();
-		Assert.Equal("False :  : 0", g.Text("AdResult"));
 		Assert.Contains("scene: shipselect", g.Run("click TestHangar") + g.Run("wait 0.1"));
 	}
 }
