@@ -4,7 +4,7 @@ using UnityEngine;
 public struct HSBColor {
 	public float h, s, b, a;   // all 0..1
 
-	public HSBColor(float h, float s, float b, float a = 1f) {
+	public HSBColor(float h, float s, float b, float a) {
 		this.h = h;
 		this.s = s;
 		this.b = b;
@@ -38,8 +38,6 @@ public struct HSBColor {
 			default: return new Color(v, p, q, c.a);
 		}
 	}
-
-	public Color ToColor() { return ToColor(this); }
 
 	// hue the short way round; a grey or black end takes the other end's hue
 	public static HSBColor Lerp(HSBColor x, HSBColor y, float t) {

@@ -7,11 +7,9 @@ namespace Facebook {
 
 public class FBResult {
 	public string Text { get; private set; }
-	public string Error { get; private set; }
 
-	public FBResult(string text, string error = null) {
+	public FBResult(string text) {
 		Text = text;
-		Error = error;
 	}
 }
 
@@ -23,7 +21,7 @@ public static class FB {
 
 	// calls back at once: a refusal unless a test signed in
 	public static void Login(string scope, Facebook.FacebookDelegate callback) {
-		FBResult r = signedIn ? new FBResult("{\"access_token\":\"test\"}") : new FBResult("", "login refused");
+		FBResult r = signedIn ? new FBResult("{\"access_token\":\"test\"}") : new FBResult("");
 		if (callback != null) callback(r);
 	}
 
@@ -31,7 +29,7 @@ public static class FB {
 	public static void AppRequest(string message, string[] to, List<object> filters, string[] excludeIds, int? maxRecipients,
 			string data, string title, Facebook.FacebookDelegate callback) {
 		FBResult r;
-		if (!signedIn) r = new FBResult("{\"error\":\"not signed in\"}", "not signed in");
+		if (!signedIn) r = new FBResult("{\"error\":\"not signed in\"}");
 		else {
 			r = new FBResult(inviteAnswer ?? "{\"cancelled\":true}");
 			inviteAnswer = null;
@@ -39,8 +37,8 @@ public static class FB {
 		if (callback != null) callback(r);
 	}
 
-	// for tests only: sign in (or out again), and the JSON the next AppRequest answers, e.g. {"request":"1","to":["10","11"]}
-	public static void TestSignIn(bool signIn = true) { signedIn = signIn; }
+	// for tests only: sign in, and the JSON the next AppRequest answers, e.g. {"request":"1","to":["10","11"]}
+	public static void TestSignIn() { signedIn = true; }
 
 	public static void TestInviteAnswer(string json) { inviteAnswer = json; }
 }

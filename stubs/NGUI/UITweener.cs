@@ -5,7 +5,6 @@ public abstract class UITweener : MonoBehaviour {
 	public enum Style { Once, Loop, PingPong }
 
 	public Style style = Style.Once;
-	public float delay = 0f;
 	public float duration = 1f;
 	// set by the scene: callWhenFinished is sent to eventReceiver when a play ends
 	public GameObject eventReceiver;
@@ -13,23 +12,10 @@ public abstract class UITweener : MonoBehaviour {
 
 	float mFactor = 0f;
 	float mDir = 1f;
-	bool mStarted = false;
-	float mWait = 0f;
-
-	public float tweenFactor { get { return mFactor; } set { mFactor = System.Math.Clamp(value, 0f, 1f); OnUpdate(mFactor); } }
 
 	// an enabled tween plays: the factor moves over scaled time in the played direction
 	protected void Update() {
 		float dt = Time.deltaTime;
-		if (!mStarted) {
-			mStarted = true;
-			mWait = delay;
-		}
-		if (mWait > 0f) {
-			mWait -= dt;
-			if (mWait > 0f) return;
-			dt = -mWait;
-		}
 		mFactor += (duration > 0f ? dt / duration : 1f) * mDir;
 		bool finished = false;
 		if (style == Style.Loop) {
@@ -45,7 +31,6 @@ public abstract class UITweener : MonoBehaviour {
 		}
 		OnUpdate(mFactor);
 		if (finished) {
-			mStarted = false;
 			enabled = false;
 			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
 				eventReceiver.SendMessage(callWhenFinished);
@@ -54,7 +39,6 @@ public abstract class UITweener : MonoBehaviour {
 
 	public void Play(bool forward) {
 		mDir = forward ? 1f : -1f;
-		mStarted = false;
 		enabled = true;
 	}
 
@@ -64,7 +48,6 @@ public abstract class UITweener : MonoBehaviour {
 
 	// back to the start of the current direction (0 after a forward play, 1 after a reverse one) and applied
 	public void ResetToBeginning() {
-		mStarted = false;
 		mFactor = mDir > 0f ? 0f : 1f;
 		OnUpdate(mFactor);
 	}

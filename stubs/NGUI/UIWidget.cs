@@ -4,9 +4,6 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour {
 	public Color color = Color.white;
 	public int width = 100;
-	public int height = 100;
-
-	public float alpha { get { return color.a; } set { color.a = value; } }
 
 	public void MarkAsChanged() { }   // NGUI rebuilds the geometry here; nothing is drawn in this stand-in
 }

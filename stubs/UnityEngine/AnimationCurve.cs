@@ -19,7 +19,6 @@ public class AnimationCurve {
 		get => (Keyframe[])k.Clone();
 		set { k = value == null ? new Keyframe[0] : (Keyframe[])value.Clone(); Array.Sort(k, (p, q) => p.time.CompareTo(q.time)); }
 	}
-	public int length => k.Length;
 
 	public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
 

@@ -10,8 +10,6 @@ public class Camera : Behaviour {
 	public float orthographicSize = 5f;
 	public float fieldOfView = 60f;
 	public float nearClipPlane = 0.3f;
-	public float farClipPlane = 1000f;
-	public float depth;
 
 	public Camera() { all.Add(this); }
 

@@ -8,13 +8,13 @@ namespace UnityEngine {
 public sealed class AudioClip : Object {
 	public float length { get; set; }
 	AudioClip() { }
-	public static AudioClip Create(string name, float length = 1f) { return new AudioClip { name = name, length = length }; }
+	public static AudioClip Create(string name) { return new AudioClip { name = name, length = 1f }; }
 }
 
 public class AudioSource : Behaviour {
 	public AudioClip clip;
-	public float volume = 1f, pitch = 1f;
-	public bool loop, mute, playOnAwake;
+	public float volume = 1f;
+	public bool loop;
 	[NonSerialized] float played = -1f;
 
 	// playing until Stop or Pause, or until a clip with a length ends (not looping); audio runs in real time
@@ -23,7 +23,6 @@ public class AudioSource : Behaviour {
 	public void Stop() { played = -1f; }
 	public void Pause() { played = -1f; }
 
-	void OnEnable() { if (playOnAwake && clip != null) Play(); }
 	internal override void Tick() {
 		if (played < 0f) return;
 		played += EngineHost.FrameTime;
@@ -48,7 +47,6 @@ public class AnimationState {
 	public string name;
 	public AnimationClip clip;
 	public float speed = 1f, time;
-	public float length { get { return clip == null ? 0f : clip.length; } }
 }
 
 // Legacy animation: Play runs the clip over scaled time and sends each event's functionName to this object at its time.
@@ -106,16 +104,13 @@ public class Animation : Behaviour {
 
 public class Animator : Behaviour {
 	public float speed = 1f;
-	public string currentState { get; private set; }
-	public void Play(string stateName) { currentState = stateName; }
+	public void Play(string stateName) { }
 }
 
 public class ParticleSystem : Component {
 	public int maxParticles { get; set; } = 1000;
 	public bool enableEmission { get; set; } = true;
-	public bool isPlaying { get; private set; }
-	public void Play() { isPlaying = true; }
-	public void Stop() { isPlaying = false; }
+	public void Play() { }
 	public void Clear() { }
 }
 
@@ -158,32 +153,27 @@ public class Material : Object {
 
 	T Get<T>(string n, T fallback) { object v; return props.TryGetValue(n, out v) && v is T t ? t : fallback; }
 	public void SetFloat(string name, float value) { props[name] = value; }
-	public float GetFloat(string name) { return Get(name, 0f); }
 	public void SetColor(string name, Color value) { props[name] = value; }
 	public Color GetColor(string name) { return Get(name, Color.white); }
 	public void SetTexture(string name, Texture value) { props[name] = value; }
 	public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 	public void SetTextureOffset(string name, Vector2 offset) { props[name + "_ST.offset"] = offset; }
-	public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
-	public bool HasProperty(string name) { return props.ContainsKey(name); }
 	public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 	public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 }
 
 public class Texture : Object {
 	public int width { get; protected set; }
-	public int height { get; protected set; }
 }
 
 public class Texture2D : Texture {
-	public Texture2D(int width, int height) { this.width = width; this.height = height; }
+	public Texture2D(int width, int height) { this.width = width; }
 
-	// takes the size from a PNG's IHDR chunk; other data is refused
+	// takes the width from a PNG's IHDR chunk; other data is refused
 	public bool LoadImage(byte[] data) {
 		if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G'
 			|| data[12] != 'I' || data[13] != 'H' || data[14] != 'D' || data[15] != 'R') return false;
 		width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-		height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
 		return true;
 	}
 }
@@ -197,8 +187,7 @@ public sealed class Mesh : Object {
 	public Vector3[] vertices { get; set; } = new Vector3[0];
 	public Color32[] colors32 { get; set; } = new Color32[0];
 	public int vertexCount { get { return vertices.Length; } }
-	public bool dynamic { get; private set; }
-	public void MarkDynamic() { dynamic = true; }
+	public void MarkDynamic() { }
 }
 
 public class MeshFilter : Component {

@@ -38,10 +38,8 @@ public static class EngineHost {
 
 	public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 	public static void SetBuildList(params string[] names) { buildList = new List<string>(names); }
-	public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 	public static void SetPersistentDataPath(string path) { Application.dataDir = path; }
 	public static void SetMouse(bool held, Vector3 position) { Input.Set(held, position); }
-	public static void SetTouches(params Touch[] touches) { Input.touchList = touches ?? new Touch[0]; }
 	public static void KeyDown(KeyCode key) { Input.keys.Add(key); }
 
 	public static IEnumerable<GameObject> AllObjects() {
@@ -120,7 +118,7 @@ public static class EngineHost {
 	}
 
 	// ---- messages, found by name on the runtime type, most-derived first, any access level
-	internal sealed class Msgs { public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy; }
+	internal sealed class Msgs { public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable; }
 	static Dictionary<Type, Msgs> msgs = new Dictionary<Type, Msgs>();
 	static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
@@ -128,7 +126,7 @@ public static class EngineHost {
 		Msgs m;
 		if (!msgs.TryGetValue(t, out m))
 			msgs[t] = m = new Msgs { Awake = Find(t, "Awake", 0), OnEnable = Find(t, "OnEnable", 0), Start = Find(t, "Start", 0),
-				Update = Find(t, "Update", 0), LateUpdate = Find(t, "LateUpdate", 0), OnDisable = Find(t, "OnDisable", 0), OnDestroy = Find(t, "OnDestroy", 0) };
+				Update = Find(t, "Update", 0), LateUpdate = Find(t, "LateUpdate", 0), OnDisable = Find(t, "OnDisable", 0) };
 		return m;
 	}
 
@@ -192,7 +190,7 @@ public static class EngineHost {
 
 	static void Disable(Component c, bool stopCoroutines) {
 		if (c is Behaviour b && b.enabledSent) { b.enabledSent = false; Run(c, c.msgs.OnDisable); }
-		if (stopCoroutines && c is MonoBehaviour m) StopCoroutines(m, null);
+		if (stopCoroutines && c is MonoBehaviour m) StopCoroutines(m);
 	}
 
 	// g's activeInHierarchy became `on`
@@ -222,7 +220,6 @@ public static class EngineHost {
 		else if (o is Component c) {
 			if (c is Transform) return;
 			Disable(c, true);
-			if (c.awoken && !c.deferred) Run(c, c.msgs.OnDestroy);
 			c.go.comps.Remove(c);
 			c.destroyed = true;
 		}
@@ -230,10 +227,8 @@ public static class EngineHost {
 	}
 
 	static void Kill(GameObject g) {
-		foreach (Component c in g.comps.ToArray()) {
-			if (c is MonoBehaviour m) StopCoroutines(m, null);
-			if (c.awoken && !c.deferred && !c.destroyed) Run(c, c.msgs.OnDestroy);
-		}
+		foreach (Component c in g.comps.ToArray())
+			if (c is MonoBehaviour m) StopCoroutines(m);
 		foreach (Transform t in g.transform.children.ToArray()) Kill(t.gameObject);
 		foreach (Component c in g.comps) c.destroyed = true;
 		g.destroyed = true;
@@ -246,16 +241,16 @@ public static class EngineHost {
 			Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 			return null;
 		}
-		Coroutine co = new Coroutine { owner = owner, root = e };
+		Coroutine co = new Coroutine { owner = owner };
 		co.stack.Add(e);
 		coroutines.Add(co);
 		Advance(co);
 		return co;
 	}
 
-	internal static void StopCoroutines(MonoBehaviour owner, object which) {
+	internal static void StopCoroutines(MonoBehaviour owner) {
 		foreach (Coroutine co in coroutines)
-			if (co.owner == (object)owner && (which == null || which == co || which == co.root)) co.done = true;
+			if (co.owner == (object)owner) co.done = true;
 	}
 
 	static void Advance(Coroutine co) {
@@ -300,20 +295,17 @@ public static class EngineHost {
 }
 
 public static class Time {
-	internal static double now, real;
+	internal static double now;
 	static float scale = 1f;
 	public static float time { get { return (float)now; } }
 	public static float deltaTime { get; private set; }
-	public static float unscaledDeltaTime { get { return EngineHost.FrameTime; } }
-	public static float realtimeSinceStartup { get { return (float)real; } }
 	public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
 	public static float fixedDeltaTime { get; set; }
 	public static int frameCount { get; private set; }
 
-	internal static void Reset() { now = real = 0; scale = 1f; fixedDeltaTime = 0.02f; frameCount = 0; deltaTime = EngineHost.FrameTime; }
+	internal static void Reset() { now = 0; scale = 1f; fixedDeltaTime = 0.02f; frameCount = 0; deltaTime = EngineHost.FrameTime; }
 	internal static void Advance() {
 		frameCount++;
-		real += EngineHost.FrameTime;
 		deltaTime = EngineHost.FrameTime * scale;
 		now += (double)EngineHost.FrameTime * scale;
 	}
@@ -323,8 +315,6 @@ public static class Time {
 public static class Application {
 	internal static string dataDir = ".";
 	public static string persistentDataPath { get { return dataDir; } }
-	public static string loadedLevelName { get { return EngineHost.CurrentScene; } }
-	public static int loadedLevel { get { return EngineHost.buildList.IndexOf(EngineHost.CurrentScene); } }
 
 	// deferred to the end of the frame; a later call in the same frame wins
 	public static void LoadLevel(string name) { EngineHost.pendingLoad = name; }
@@ -348,7 +338,6 @@ public class YieldInstruction { }
 public class AsyncOperation : YieldInstruction {
 	internal string scene;
 	public bool isDone { get; internal set; }
-	public float progress { get { return isDone ? 1f : 0f; } }
 }
 
 public sealed class WaitForSeconds : YieldInstruction {
@@ -362,7 +351,6 @@ public abstract class CustomYieldInstruction {
 
 public sealed class Coroutine : YieldInstruction {
 	internal MonoBehaviour owner;
-	internal IEnumerator root;
 	internal List<IEnumerator> stack = new List<IEnumerator>();
 	internal object wait;
 	internal double until;

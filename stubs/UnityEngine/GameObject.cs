@@ -91,9 +91,7 @@ public class Component : Object {
 
 	public T GetComponent<T>() { return go.GetComponent<T>(); }
 	public Component GetComponent(Type type) { return go.GetComponent(type); }
-	public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 	public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-	public void SendMessage(string methodName) { go.SendMessage(methodName); }
 	public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 }
 
@@ -114,10 +112,6 @@ public class MonoBehaviour : Behaviour {
 	internal bool started;
 
 	public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
-	public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, routine); }
-	public void StopCoroutine(Coroutine routine) { if (routine != null) EngineHost.StopCoroutines(this, routine); }
-	public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
-	public static void print(object message) { Debug.Log(message); }
 }
 
 }

@@ -4,23 +4,21 @@ using System.Collections.Generic;
 namespace UnityEngine {
 
 public static class Input {
-	static bool held, down, up;
+	static bool held, up;
 	static Vector3 mouse;
 	internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 	internal static Touch[] touchList = new Touch[0];
 
-	internal static void Reset() { held = down = up = false; mouse = Vector3.zero; keys.Clear(); touchList = new Touch[0]; }
+	internal static void Reset() { held = up = false; mouse = Vector3.zero; keys.Clear(); touchList = new Touch[0]; }
 	internal static void Set(bool h, Vector3 pos) {
-		if (h && !held) down = true;
 		if (!h && held) up = true;
 		held = h;
 		mouse = pos;
 	}
-	internal static void EndFrame() { down = up = false; keys.Clear(); }
+	internal static void EndFrame() { up = false; keys.Clear(); }
 
 	public static Vector3 mousePosition { get { return mouse; } }
 	public static bool GetMouseButton(int button) { return button == 0 && held; }
-	public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 	public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
 	public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 	public static int touchCount { get { return touchList.Length; } }
@@ -33,15 +31,12 @@ public struct Touch {
 	public TouchPhase phase { get; set; }
 }
 
-public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+public enum TouchPhase { Ended, Canceled }
 
 public enum Space { World, Self }
 
 public enum KeyCode {
-	None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-	Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-	A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-	UpArrow = 273, DownArrow, RightArrow, LeftArrow
+	UpArrow = 273
 }
 
 public static class Screen {
@@ -51,7 +46,6 @@ public static class Screen {
 
 public static class Debug {
 	public static void Log(object message) { EngineHost.LogSink?.Invoke(message + ""); }
-	public static void Log(object message, Object context) { Log(message); }
 	public static void LogWarning(object message) { Log("Warning: " + message); }
 	public static void LogWarning(object message, Object context) { LogWarning(message); }
 	public static void LogError(object message) { Log("Error: " + message); }
@@ -67,11 +61,9 @@ public static class Random {
 	static System.Random rng = new System.Random(1);
 	internal static void Reset() { rng = new System.Random(1); }   // the same sequence after every EngineHost.Reset
 
-	public static float value { get { return (float)rng.NextDouble(); } }
 	public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
 	public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 	[System.Obsolete] public static float RandomRange(float min, float max) { return Range(min, max); }
-	[System.Obsolete] public static int RandomRange(int min, int max) { return Range(min, max); }
 }
 
 }

@@ -21,7 +21,6 @@ public class Object {
 	public static implicit operator bool(Object o) { return !Dead(o); }
 	public override bool Equals(object o) { return o is Object ob ? this == ob : o == null && destroyed; }
 	public override int GetHashCode() { return base.GetHashCode(); }
-	public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 	public static void Destroy(Object obj) { EngineHost.Destroy(obj); }
 
@@ -33,16 +32,11 @@ public class Object {
 
 	public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
-	// Copies the original's whole GameObject (or a plain asset): components are added as AddComponent does, then their
+	// Copies the original's whole GameObject: components are added as AddComponent does, then their
 	// serialized fields are copied, with references into the copied hierarchy pointing at the copies. Awake/OnEnable after.
 	public static Object Instantiate(Object original) {
 		if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 		GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-		if (src == null) {
-			Object o = (Object)original.MemberwiseClone();
-			o.name = original.name + "(Clone)";
-			return o;
-		}
 		Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 		EngineHost.BeginDefer();
 		try {

@@ -2,8 +2,6 @@
 namespace UnityEngine {
 public struct RaycastHit {
 	public Transform transform { get; set; }
-	public Collider collider { get; set; }
-	public Vector3 point { get; set; }
 	public Vector2 textureCoord { get; set; }
 }
 

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Quaternion, rotations with Unity's conventions (degrees, Euler order z, x, y).
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 public struct Quaternion {
@@ -113,12 +112,5 @@ public struct Quaternion {
 		Vector3 u = new Vector3(q.x, q.y, q.z), t = 2f * Vector3.Cross(u, v);
 		return v + q.w * t + Vector3.Cross(u, t);
 	}
-
-	public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-	public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
-	public override bool Equals(object o) => o is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-	public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 }
 }

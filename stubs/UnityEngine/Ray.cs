@@ -8,8 +8,6 @@ public struct Ray {
 	public Vector3 origin { get; set; }
 	public Vector3 direction { get => dir; set => dir = value.normalized; }
 	public Vector3 GetPoint(float distance) => origin + dir * distance;
-
-	public override string ToString() => "Origin: " + origin + ", Dir: " + dir;
 }
 
 // The points p with Dot(normal, p) + distance == 0.

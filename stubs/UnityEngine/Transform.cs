@@ -30,7 +30,6 @@ public class Transform : Component, IEnumerable {
 
 	public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 	public Vector3 right => rotation * Vector3.right;
-	public Vector3 up => rotation * Vector3.up;
 
 	public Vector3 TransformPoint(Vector3 p) {
 		p = lp + lr * Vector3.Scale(ls, p);
@@ -43,7 +42,7 @@ public class Transform : Component, IEnumerable {
 
 	static Vector3 Unscale(Vector3 v, Vector3 s) => new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
 
-	public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) {
+	public void Rotate(Vector3 axis, float angle, Space relativeTo) {
 		if (relativeTo == Space.Self) lr = lr * Quaternion.AngleAxis(angle, axis);
 		else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 	}
@@ -53,14 +52,11 @@ public class Transform : Component, IEnumerable {
 		Vector3 d = worldPosition - position;
 		if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
 	}
-	public void LookAt(Transform target) => LookAt(target.position);
 
 	public Transform parent { get => parentT; set => SetParent(value, true); }
 	public Transform root => parentT is null ? this : parentT.root;
-	public int childCount => children.Count;
 	public Transform GetChild(int index) => children[index];
 
-	public void SetParent(Transform p) => SetParent(p, true);
 	public void SetParent(Transform p, bool worldPositionStays) {
 		if (ReferenceEquals(p, parentT)) return;
 		for (Transform t = p; t is not null; t = t.parentT)

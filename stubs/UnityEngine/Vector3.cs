@@ -1,23 +1,15 @@
 // Stand-in for the Unity engine: Vector3, a 3D vector (left-handed, y up) with Unity's approximate ==.
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 public struct Vector3 {
 	public float x, y, z;
 
 	public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-	public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
-
-	public float this[int i] {
-		get { return i == 0 ? x : i == 1 ? y : i == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!"); }
-		set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else throw new IndexOutOfRangeException("Invalid Vector3 index!"); }
-	}
 
 	public static Vector3 zero => new Vector3(0f, 0f, 0f);
 	public static Vector3 one => new Vector3(1f, 1f, 1f);
 	public static Vector3 up => new Vector3(0f, 1f, 0f);
-	public static Vector3 down => new Vector3(0f, -1f, 0f);
 	public static Vector3 forward => new Vector3(0f, 0f, 1f);
 	public static Vector3 back => new Vector3(0f, 0f, -1f);
 	public static Vector3 right => new Vector3(1f, 0f, 0f);
@@ -26,7 +18,6 @@ public struct Vector3 {
 	public float sqrMagnitude => x * x + y * y + z * z;
 	public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 	public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-	public void Normalize() { this = normalized; }
 
 	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -36,7 +27,6 @@ public struct Vector3 {
 
 	public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-	public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 	public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 	public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
 	public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -47,6 +37,5 @@ public struct Vector3 {
 
 	public override bool Equals(object o) => o is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
 	public override int GetHashCode() => HashCode.Combine(x, y, z);
-	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
 }
 }
