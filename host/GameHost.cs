@@ -123,6 +123,8 @@ public sealed class GameHost {
 			case "press":
 				held = true;
 				mouse = Point(arg);
+				slider = SliderAt(mouse);
+				Slide();
 				EngineHost.SetMouse(true, mouse);
 				Frames(1);
 				break;
@@ -130,12 +132,14 @@ public sealed class GameHost {
 				Vector3 from = mouse, to = Point(arg);
 				for (int i = 1; i <= 6; i++) {
 					mouse = Vector3.Lerp(from, to, i / 6f);
+					Slide();
 					EngineHost.SetMouse(held, mouse);
 					Frames(1);
 				}
 				break;
 			case "release":
 				held = false;
+				slider = null;
 				EngineHost.SetMouse(false, mouse);
 				Frames(1);
 				break;
@@ -172,6 +176,32 @@ public sealed class GameHost {
 		return TakeOutput();
 	}
 
+	// NGUI's UICamera sends a press and its drag to the slider under the finger (200 x 40 around its centre):
+	// the value follows the finger's x across the slider
+	UISlider slider;
+
+	static UISlider SliderAt(Vector3 p) {
+		foreach (GameObject go in EngineHost.AllObjects()) {
+			UISlider s = go.activeInHierarchy ? go.GetComponent<UISlider>() : null;
+			Vector3 c = s != null ? UIScreen(go.transform) : Vector3.zero;
+			if (s != null && Math.Abs(p.x - c.x) <= 100 && Math.Abs(p.y - c.y) <= 20)
+				return s;
+		}
+		return null;
+	}
+
+	void Slide() {
+		if (slider != null)
+			slider.value = (mouse.x - UIScreen(slider.transform).x + 100) / 200f;
+	}
+
+	static Vector3 UIScreen(Transform t) {
+		Camera cam = null;
+		for (Transform p = t; p != null && cam == null; p = p.parent)
+			cam = p.GetComponent<Camera>();
+		return cam != null ? cam.WorldToScreenPoint(t.position) : t.position;
+	}
+
 	static Vector3 Point(string arg) {
 		string[] p = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		return new Vector3(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture), 0);
@@ -199,6 +229,9 @@ public sealed class GameHost {
 		UILabel label = go.GetComponent<UILabel>();
 		if (label != null)
 			s.Append(" \"").Append(label.text).Append('"');
+		UISlider slider = go.GetComponent<UISlider>();
+		if (slider != null)
+			s.Append(string.Format(CultureInfo.InvariantCulture, " value {0:0.##}", slider.value));
 		UI2DSprite image = go.GetComponent<UI2DSprite>();
 		if (image != null && image.sprite2D != null)
 			s.Append(" image ").Append(image.sprite2D.name);
