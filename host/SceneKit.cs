@@ -23,14 +23,18 @@ public static class SceneKit {
 
 	// Sets a field of any access level (searching base types), converting the value to the field's type.
 	public static void Set(object target, string field, object value) {
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(field, Any);
-			if (f != null) {
-				f.SetValue(f.IsStatic ? null : target, To(value, f.FieldType));
-				return;
-			}
+		FieldInfo f = Field(target.GetType(), field);
+		f.SetValue(f.IsStatic ? null : target, To(value, f.FieldType));
+	}
+
+	// The field of that name and any access level, on the type or a base type.
+	public static FieldInfo Field(Type type, string name) {
+		for (Type t = type; t != null; t = t.BaseType) {
+			FieldInfo f = t.GetField(name, Any);
+			if (f != null)
+				return f;
 		}
-		throw new MissingFieldException(target.GetType().Name, field);
+		throw new MissingFieldException(type.Name, name);
 	}
 
 	static object To(object v, Type to) {

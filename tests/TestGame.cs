@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using Xunit;
 
@@ -37,12 +36,7 @@ public static class TestGame {
 	}
 
 	public static T Field<T>(object o, string name) {
-		for (Type t = o.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-				return (T)f.GetValue(o);
-		}
-		throw new MissingFieldException(o.GetType().Name, name);
+		return (T)SceneKit.Field(o.GetType(), name).GetValue(o);
 	}
 
 	// Steps frames (1 ms apart, for downloads) until the condition holds or the seconds run out (game and real time).
