@@ -246,6 +246,7 @@ public static partial class LevelScene {
 		Transform t = f.transform;
 		f.coinLabel = Label("FooterCoins", t, -300, 0, "0");
 		f.coinBoostRoot = Button("CoinBoost", t, 300, 0, "coinboost", 0, "DOUBLE COINS (AD)");
+		f.coinBoostRoot.gameObject.SetActive(false);   // shown by the footer when an ad is available
 		f.optCameOverControl = gameOver;
 		f.achievementIcons = new UI2DSprite[5];
 		f.achievementTweens = new UITweener[5];
@@ -369,6 +370,7 @@ public static partial class LevelScene {
 		later.scriptsToInit = new[] { clouds };
 		later.toEnable = true;
 		later.framesTillEnable = 30;
+		Add<FeatureButtonDeleteme>("FeatureToggle", Root);   // the tester's switch of every Feature object (Up arrow)
 
 		// start-up: shader warm-up and explosion pre-warm objects that go away, the sphere tests switched on after 50 frames
 		Set(Add<DisableAfterWarmup>("ShaderWarmup", Rig, 0, G), "warmupTime", 2f);

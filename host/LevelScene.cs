@@ -102,7 +102,6 @@ public static partial class LevelScene {
 		Foes();
 		Secrets();
 		PositionEvents();
-		Setup.enemiesThisLevel = enemies;
 		Setup.touchEnemiesThisLevel = 3;
 		BuildEnd();
 		Defaults(before);
@@ -154,7 +153,7 @@ public static partial class LevelScene {
 
 		Hud = Obj("HUD", UIRoot).transform;
 		UILabel coins = Label("CoinLabel", Hud, -560, 320, "0");
-		NumberLabelController nlc = Add<NumberLabelController>("CoinCounter", Hud);
+		NumberLabelController nlc = Add<NumberLabelController>("CoinCounter", UIRoot);   // makes its labels (under the HUD) while the level loads
 		Set(nlc, "defaultLabel", coins);
 		Set(nlc, "numbersToCreate", 400);
 		GenericButtonInterface super = Button("SuperButton", Hud, 560, -300, "super", 0, "SUPER");
@@ -294,6 +293,7 @@ public static partial class LevelScene {
 		s.shieldUIDisableRoot = Obj("ShieldBarRoot", s.shieldUIPanel.transform);
 		s.shieldBarT = Spr("ShieldBar", s.shieldUIDisableRoot.transform).transform;
 		s.maxHealtRot = s.maxShieldRot = 90;
+		s.healthBarT.localEulerAngles = s.shieldBarT.localEulerAngles = new Vector3(0, 0, 90);   // full
 		SuperWeaponCon sup = Add<SuperWeaponCon>("SuperWeapon", t);
 		sup.pscollider = Col("SuperBlast", sup.transform, L.SUPER, 0);
 		sup.soundeffectAS = Audio("super", sup.transform);
@@ -439,6 +439,15 @@ public static partial class LevelScene {
 		Set(fw, "preWarmCount", 4);
 		Set(flak, "weapons", new[] { fw });
 
+		// a missile boat: its missiles turn toward the ship (HomingWeapon's target is the player) for 2 s
+		EnemyBase boat = Enemy<EnemyBase>("MissileBoat", Root, 0, 0, 38, 5, 0, 4);
+		HomingWeapon hw = Weapon<HomingWeapon>("Missiles", boat.transform.GetChild(0), 2f, 1, 0, 0, true);
+		Set(hw, "projectile", Shot<HomingProjectile>("EnemyMissile", L.ENEMYSHOT, .35f));
+		Set(hw, "projectileSpeed", 5f);
+		Set(hw, "maxAngRot", 2f);
+		Set(hw, "maxTrackTime", 2f);
+		Set(boat, "weapons", new[] { hw });
+
 		// a turret on the ground aiming at the ship; switched on by the MonoB event
 		TurretController tur = Enemy<TurretController>("Turret", Root, -8, G, 60, 6, 2, 5);
 		Transform tm = tur.transform.GetChild(0);
@@ -455,7 +464,7 @@ public static partial class LevelScene {
 		Set(tur, "colliderTransform", tur.transform.GetChild(1));
 		Set(tur, "hitColorTweens", new[] { Tw<TweenColor>("HitGlow", tm) });
 		TriggerForward trig = Add<TriggerForward>("Trigger", tm);
-		trig.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+		trig.gameObject.AddComponent<SphereCollider>();
 		Set(tur, "triggerForward", new[] { trig });
 		WeaponMoveLook radar = Add<WeaponMoveLook>("Radar", tm, 0, 1.5f);
 		Set(radar, "maxAngularRot", 2f);
@@ -520,17 +529,28 @@ public static partial class LevelScene {
 
 	// ---- secrets
 
+	// five in each level, secret-N-1 to secret-N-5 (SteelAchievements' "find all secrets" counts them)
 	static void Secrets() {
-		HoverSecretCon hs = Add<HoverSecretCon>("HoverSecret", Root, 12, 0, 50);
+		HoverSecret(1, 12, 50);
+		SupplyCache(2, -11, 54);
+		HoverSecret(3, -12, 82);
+		SupplyCache(4, 11, 116);
+		HoverSecret(5, 10, 146);
+	}
+
+	static void HoverSecret(int n, float x, float z) {
+		HoverSecretCon hs = Add<HoverSecretCon>("HoverSecret" + n, Root, x, 0, z);
 		PolySCollider zone = Col("SecretZone", hs.transform, L.SECRET, 2.5f);
-		zone.stringData = "secret-" + level + "-1";
+		zone.stringData = "secret-" + level + "-" + n;
 		zone.intData = 5;
 		hs.colliders = new[] { zone };
 		hs.meshColorAnims = new[] { Flash(hs.gameObject, "HoverSecret") };
+	}
 
-		TouchableSecret ts = Add<TouchableSecret>("SupplyCache", Root, -11, G, 54);
+	static void SupplyCache(int n, float x, float z) {
+		TouchableSecret ts = Add<TouchableSecret>("SupplyCache" + n, Root, x, G, z);
 		ts.myCollider = Col("CacheTouch", ts.transform, L.TOUCHABLE, 1.5f, 0, -G);
-		ts.secretID = "secret-" + level + "-2";
+		ts.secretID = "secret-" + level + "-" + n;
 		ts.colorAnimators = new[] { Flash(ts.gameObject, "SupplyCache") };
 	}
 

@@ -39,6 +39,5 @@ public static class TitleScene {
 		load.loadLevelRootObj.SetActive(false);
 		DELETELOADLEVEL reset = Add<DELETELOADLEVEL>("TestHangar", tester, 0, -200);
 		reset.reslabel = Label("AdResult", reset.transform, 60, 0, "");
-		Add<FeatureButtonDeleteme>("FeatureToggle", tester, 0, -240);
 	}
 }

@@ -15,6 +15,7 @@ public class FeatureButtonDeleteme : MonoBehaviour
             for(int i = 0; i < FeatureControlBase.featureSettings.Count; i++)
             {
                 FeatureControlBase.featureSettings[i].isEnabled = !FeatureControlBase.featureSettings[i].isEnabled;
+                PolyPrefs.SetBool(FeatureControlBase.featureSettings[i].prefsID, FeatureControlBase.featureSettings[i].isEnabled);
             }
             FeatureControlBase.ReInit();
         }

@@ -24,6 +24,8 @@ public class LevelEndTests {
 	static void Die(GameHost g) {
 		while (Ship.enabled)
 			Ship.SendMessage("WorkHit", 250);
+		Assert.True(g.Until(() => g.Active("GameOver"), 4));
+		Assert.False(g.Active("CoinBoost"));   // fading in: the footer has not run yet
 		Assert.True(g.Until(() => g.Text("GameOver/Countdown") == "10", 4), "game over shown");
 	}
 
@@ -157,7 +159,7 @@ public class LevelEndTests {
 	public void J24_VictoryResults() {
 		GameHost g = Level(() => PolyPrefs.SetLong("credits", 100));
 		Assert.False(PolyPrefs.GetBool("level-2-1-unlocked") || PolyPrefs.GetBool("level-1-2-unlocked"));
-		Get("SupplyCache").GetComponent<TouchableSecret>().CollisionEvent(null);   // a tap on the cache
+		Get("SupplyCache2").GetComponent<TouchableSecret>().CollisionEvent(null);   // a tap on the cache
 		Ship.SendMessage("WorkHit", 255);
 		BeatBoss(g);
 		Assert.True(Won(g));
@@ -170,6 +172,50 @@ public class LevelEndTests {
 		g.Run("wait 1.5");
 		Assert.Equal(coins.ToString(), g.Text("YouWin/Footer/FooterCoins"));
 		Assert.Equal("levelbeat-easy", Icon(g, "YouWin", 1).sprite2D.name);
+	}
+
+	// A whole run as a player flies it (weapon level 1, the hangar's top shield): every enemy shot down or tapped,
+	// every secret hovered over or tapped, the boss beaten: kill all, kill all with no damage and all secrets earned.
+	[Fact]
+	public void J25_RunEarnsKillAllAndAllSecrets() {
+		GameHost g = Level(() => { StaticData.curWeaponLevel = 1; StaticData.curShipShield = 200; StaticData.supportDamageMod = 1; });
+		Transform ship = Ship.translateContainer;
+		Func<Transform, Vector3> at = t => Camera.main.WorldToScreenPoint(t.position);
+		Func<Vector3, string> pt = v => FormattableString.Invariant($"{v.x} {v.y}");
+		Vector3 finger = at(ship), was = Vector3.zero;
+		Transform aim = null;
+		g.Run("press " + pt(finger));
+		while (!g.Active("YouWin") && Time.time < 150) {
+			GameObject[] live = EngineHost.AllObjects().Where(o => o.activeInHierarchy).ToArray();
+			Transform tap = live.Where(o => o.name == "CacheTouch" && o.GetComponent<PolyCollider>().enabled || o.name == "Body" && o.transform.parent.GetComponent<TouchDestroyEnemy>() != null)
+				.Select(o => o.transform).FirstOrDefault(t => at(t).y > 50 && at(t).y < 700);
+			if (tap != null) {
+				g.Run("release");
+				g.Run("press " + pt(at(tap)));
+				g.Run("release");
+				g.Run("press " + pt(finger = at(ship)));
+				continue;
+			}
+			Transform next = live.Where(o => o.name == "SecretZone" && at(o.transform).y > at(ship).y - 60
+				|| o.GetComponent<EnemyBase>() is EnemyBase e && !(e is TouchDestroyEnemy) && !TestGame.Field<bool>(e, "alreadyDied") && at(o.transform).y > at(ship).y)
+				.Select(o => o.transform).Where(t => at(t).y < 720).OrderBy(t => t.position.z).FirstOrDefault();
+			if (next != null) {
+				Vector3 p = next.position;
+				if (next == aim)   // leading a moving target by the shot's flight (cannon, 16 a second)
+					p += (p - was) * 4 * ((p.z - ship.position.z) / 16 + .3f);
+				aim = next;
+				was = next.position;
+				finger.x += Camera.main.WorldToScreenPoint(p).x - at(ship).x;
+				g.Run("drag " + pt(finger));
+			}
+			g.Frames(next != null ? 9 : 15);
+		}
+		Assert.True(Won(g));
+		Assert.Equal(LevelScene.Setup.enemiesThisLevel, StaticData.enemiesDestroyed);
+		Assert.Equal(0, StaticData.damageTaken);
+		foreach (string a in new[] { "killall", "killAllNoDmg" })
+			Assert.True(PolyPrefs.GetBool("achievement-level-1-1-" + a), a);
+		Assert.True(PolyPrefs.GetBool("achievement-level-1-findAllSecrets"));
 	}
 
 	[Fact]

@@ -73,6 +73,9 @@ public class LevelTests {
 		Assert.Equal(0, RigZ);
 		g.Run("click StartButton");
 		Assert.True(g.Active("HUD") && !g.Active("LoadingScreen"));
+		Assert.Equal(1, EngineHost.AllObjects().Count(o => o.name.StartsWith("CoinLabel") && o.activeInHierarchy));   // made while loading
+		Assert.Equal(90, n5.healthBarT.localEulerAngles.z, 3);   // the HUD's bars full
+		Assert.Equal(90, n5.shieldBarT.localEulerAngles.z, 3);
 		Assert.True(F<AudioSource>(LevelScene.Setup, "musicASource").isPlaying);
 		float z = RigZ;
 		g.Frames(120);
@@ -139,6 +142,20 @@ public class LevelTests {
 	}
 
 	[Fact]
+	public void J15_EnemyMissilesHome() {
+		GameHost g = Level();
+		Vector3 s = OnScreen(Ship.translateContainer);
+		g.Run("press " + At(s));
+		g.Run("drag " + At(s, -4 * 36));   // wide of the missile boat (x 0), out of every gun's line
+		Assert.True(Fly(g, () => Count("EnemyMissile(Clone)") > 0, 20));
+		Transform missile = EngineHost.AllObjects().First(o => o.name == "EnemyMissile(Clone)" && o.activeInHierarchy).transform;
+		g.Frames(60);
+		Assert.True(missile.forward.x < -.2f, "turned toward the ship");
+		Assert.True(Fly(g, () => F<int>(Ship, "curShipHealth") < 10, 5));   // straight on, it would have passed 4 wide
+		Assert.True(!missile.gameObject.activeSelf && Vector3.Distance(missile.position, Ship.translateContainer.position) < 2);
+	}
+
+	[Fact]
 	public void J16_CoinsBoostAndSuper() {
 		GameHost g = Level();
 		Vector3 s = OnScreen(Ship.translateContainer);
@@ -188,7 +205,7 @@ public class LevelTests {
 		Assert.True(Fly(g, () => {
 			if (health() != hp[hp.Count - 1]) {
 				hp.Add(health());
-				bar.Add(Mathf.RoundToInt(Ship.healthBarT.localEulerAngles.z));
+				bar.Add((int)Math.Round(Ship.healthBarT.localEulerAngles.z));
 			}
 			return health() <= 0;
 		}, 15));
@@ -214,7 +231,7 @@ public class LevelTests {
 		Assert.True(Fly(g, () => StaticData.secretsFound == 1, 3));
 		Assert.InRange(Time.time - entered, 1.45f, 1.55f);
 		Assert.Equal(new[] { "secret-1-1" }, StaticData.secretIDsFound);
-		Assert.False(g.Active("SecretZone"));
+		Assert.False(g.Active("HoverSecret1/SecretZone"));
 		Assert.True(Count("Coin(Clone)") >= 4);
 
 		// the supply cache on the ground (x -11): a tap

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -33,10 +35,6 @@ public class TitleTests {
 		Assert.Contains("CHOSE: N5", g.Run("click TestN5"));
 		Assert.Equal("N5", StaticData.selectedShip);
 
-		FeatureControlBase.featureSettings.Add(new FeatureSetting { featureID = "shadows", prefsID = "feature-shadows" });
-		g.Run("key UpArrow");
-		Assert.True(FeatureControlBase.featureSettings[0].isEnabled);
-
 		PolyPrefs.SetBool("ship2-available", true);
 		PolyPrefs.SetBool("ship1-upgrade3-level2", true);
 		PolyPrefs.SetInt("lastship", 2);
@@ -56,6 +54,15 @@ public class TitleTests {
 		Assert.False(g.Find("LoadLabel").GetComponent<UILabel>().enabled);
 		Assert.DoesNotContain("scene:", g.Run("wait 1"));
 		Assert.Contains("scene: level-1-1", g.Run("wait 0.5"));
+
+		// in the level the Up arrow switches every Feature object to the other state, and again back
+		Func<bool[]> features = () => new[] { g.Find("Backdrop").GetComponent<Renderer>().material.shader.name == "SteelGrit/BloomBackdrop",
+			g.Find("CoreGlow").GetComponent<Renderer>().enabled, g.Find("BossShadow").GetComponent<PolyFakeShadowCon>().enabled, g.Active("HeatHaze"), g.Active("GullFlight") };
+		bool[] was = features();
+		g.Run("key UpArrow");
+		Assert.Equal(was.Select(on => !on), features());
+		g.Run("key UpArrow");
+		Assert.Equal(was, features());
 
 		g = TestGame.New();
 		Assert.Contains("scene: shipselect", g.Run("click TestHangar") + g.Run("wait 0.1"));

@@ -209,7 +209,6 @@ public class MeshFilter : Component {
 
 public class Collider : Component {
 	public bool enabled { get; set; } = true;
-	public bool isTrigger { get; set; }
 }
 
 public class SphereCollider : Collider {

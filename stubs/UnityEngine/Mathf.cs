@@ -17,6 +17,5 @@ public static class Mathf {
 	public static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
 	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 	public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-	public static int RoundToInt(float f) => (int)Math.Round(f);
 }
 }
