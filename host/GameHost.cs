@@ -20,7 +20,7 @@ public sealed class GameHost {
 		EngineHost.SceneLoaded += name => current?.Print("scene: " + name);
 	}
 
-	public GameHost(string serverUrl = "http://localhost:8089/", string dataDir = null) {
+	public GameHost(string serverUrl, string dataDir) {
 		EngineHost.Reset();
 		ResetStatics();
 		current = this;

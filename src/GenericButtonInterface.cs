@@ -12,7 +12,7 @@ public class GenericButtonInterface : MonoBehaviour
 	
 	public void RegisterReceiver(IGenericButton receiver)
 	{
-		if(receiver != null && !receivers_.Contains(receiver))
+		if(!receivers_.Contains(receiver))
 			receivers_.Add(receiver);
 	}
 	

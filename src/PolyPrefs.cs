@@ -9,34 +9,26 @@ using Assets.Scripts.PolyLib;
 public static class PolyPrefs
 {
 	private static Dictionary<string, object> store_;
-	private static string loadedPath_;
 	
 	private static string FilePath
 	{
 		get { return Path.Combine(Application.persistentDataPath ?? "", "polyprefs.json"); }
 	}
 	
-	// The store of the current data folder, read back from its file on first use.
+	// The store, read back from its file on first use.
 	private static Dictionary<string, object> Store
 	{
 		get
 		{
-			string path = FilePath;
-			if(store_ == null || path != loadedPath_)
-			{
-				loadedPath_ = path;
-				store_ = (File.Exists(path) ? Utility.Json.Deserialize(File.ReadAllText(path)) as Dictionary<string, object> : null) ?? new Dictionary<string, object>();
-			}
+			if(store_ == null)
+				store_ = (File.Exists(FilePath) ? Utility.Json.Deserialize(File.ReadAllText(FilePath)) as Dictionary<string, object> : null) ?? new Dictionary<string, object>();
 			return store_;
 		}
 	}
 	
 	public static void Flush()
 	{
-		Dictionary<string, object> store = Store;
-		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(loadedPath_)));
-		File.WriteAllText(loadedPath_ + ".tmp", JsonConvert.SerializeObject(store));
-		File.Move(loadedPath_ + ".tmp", loadedPath_, true);
+		File.WriteAllText(FilePath, JsonConvert.SerializeObject(Store));
 	}
 	
 	private static void Create(string key, object value)

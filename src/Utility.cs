@@ -19,10 +19,7 @@ namespace Assets.Scripts.PolyLib
 				{
 					JsonTextReader reader = new JsonTextReader(new StringReader(json));
 					reader.DateParseHandling = DateParseHandling.None;
-					JToken token = JToken.ReadFrom(reader);
-					if(reader.Read())
-						return null;
-					return ToObject(token);
+					return ToObject(JToken.ReadFrom(reader));
 				}
 				catch(JsonException)
 				{

@@ -8,15 +8,12 @@ public static class ValnenexAllSounds
 	
 	public static void SaveStatesAndPauseSounds()
 	{
-		foreach(GameObject go in EngineHost.AllObjects())
+		foreach(AudioSource source in Object.FindObjectsOfType(typeof(AudioSource)))
 		{
-			foreach(AudioSource source in go.GetComponents<AudioSource>())
+			if(source.isPlaying)
 			{
-				if(source.isPlaying)
-				{
-					source.Pause();
-					paused.Add(source);
-				}
+				source.Pause();
+				paused.Add(source);
 			}
 		}
 	}

@@ -140,7 +140,9 @@ public class HangarTests {
 		string data = Application.persistentDataPath;
 		g.Run("click OptionsButton");
 		Assert.True(g.Active("Shadows/Check") && !g.Active("PostEffects/Check"));
-		g.Find("Particles").GetComponent<UISlider>().value = 0.25f;
+		g.Run("press 640 240");   // the Particles slider, 200 wide around (640, 240): a quarter from its left end
+		g.Run("drag 590 240");
+		g.Run("release");
 		g.Run("click Shadows");
 		g.Run("click PostEffects");
 		g.Run("click Close");

@@ -9,7 +9,9 @@ public class LibraryTests
 	[Fact]
 	public void PrefsSurviveFlushAndRestart()
 	{
+		GameHost.ResetStatics();
 		string dir = Path.Combine(Path.GetTempPath(), "sg-prefs-" + Path.GetRandomFileName());
+		Directory.CreateDirectory(dir);
 		EngineHost.SetPersistentDataPath(dir);
 		PolyPrefs.SetBool("b", true);
 		PolyPrefs.SetInt("i", -7);
@@ -20,10 +22,8 @@ public class LibraryTests
 		PolyPrefs.CreateIfMissing("i", 5);
 		PolyPrefs.CreateIfMissing("c", 3);
 		PolyPrefs.Flush();
-		// a restart: another data folder, then back, so the store is read again from the file
-		EngineHost.SetPersistentDataPath(dir + "-other");
-		Assert.Equal(0, PolyPrefs.GetInt("i"));
-		EngineHost.SetPersistentDataPath(dir);
+		// a restart: fresh statics, so the store is read again from the file
+		GameHost.ResetStatics();
 		Assert.True(PolyPrefs.GetBool("b"));
 		Assert.Equal(-7, PolyPrefs.GetInt("i"));
 		Assert.Equal(4000000000u, PolyPrefs.GetUInt("u"));
@@ -36,6 +36,7 @@ public class LibraryTests
 	[Fact]
 	public void PrefsMissingKeyReadsDefault()
 	{
+		GameHost.ResetStatics();
 		EngineHost.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "sg-prefs-" + Path.GetRandomFileName()));
 		Assert.False(PolyPrefs.GetBool("none"));
 		Assert.Equal(0, PolyPrefs.GetInt("none"));

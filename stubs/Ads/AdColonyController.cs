@@ -22,10 +22,8 @@ public static class AdColonyController {
 	// reports the view to the receivers: a failed one (false, "", 0) while no ad is available
 	public static void ShowAd() {
 		bool ok = reward > 0;
-		foreach (IAdColonyNotification r in receivers.ToArray()) {
-			if (r is UnityEngine.Object o && !o) continue;   // destroyed with its scene
+		foreach (IAdColonyNotification r in receivers.ToArray())
 			r.OnV4CResult(ok, ok ? "credits" : "", ok ? reward : 0);
-		}
 	}
 
 	// for tests only: from now on an ad is available and a view succeeds with this reward; 0 makes none available again

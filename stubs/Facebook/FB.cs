@@ -21,8 +21,7 @@ public static class FB {
 
 	// calls back at once: a refusal unless a test signed in
 	public static void Login(string scope, Facebook.FacebookDelegate callback) {
-		FBResult r = signedIn ? new FBResult("{\"access_token\":\"test\"}") : new FBResult("");
-		if (callback != null) callback(r);
+		if (callback != null) callback(new FBResult(""));
 	}
 
 	// calls back at once with the test's invite answer (used once), a cancelled dialog, or a refusal when not signed in

@@ -3,7 +3,6 @@ using UnityEngine;
 
 public class UITable : MonoBehaviour {
 	public int columns = 0;   // 0: one column
-	public Vector2 padding = Vector2.zero;
 	public Vector2 cellSize = new Vector2(100f, 100f);
 
 	// rows from the top left, one cell each, in child order; x grows right, y down (negative)
@@ -11,8 +10,7 @@ public class UITable : MonoBehaviour {
 		int cols = columns > 0 ? columns : 1, i = 0;
 		foreach (Transform t in transform) {
 			if (!t.gameObject.activeSelf) continue;
-			t.localPosition = new Vector3(padding.x + (i % cols) * (cellSize.x + 2f * padding.x),
-				-padding.y - (i / cols) * (cellSize.y + 2f * padding.y), t.localPosition.z);
+			t.localPosition = new Vector3((i % cols) * cellSize.x, -(i / cols) * cellSize.y, t.localPosition.z);
 			i++;
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Object (null-equality of destroyed objects, Instantiate deep-copying a hierarchy, Destroy, DontDestroyOnLoad).
+// Stand-in for the Unity engine (UnityEngine): Object (null-equality of destroyed objects, Instantiate deep-copying a hierarchy, Destroy, DontDestroyOnLoad, FindObjectsOfType).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +23,16 @@ public class Object {
 	public override int GetHashCode() { return base.GetHashCode(); }
 
 	public static void Destroy(Object obj) { EngineHost.Destroy(obj); }
+
+	// the components of that type on active objects
+	public static Object[] FindObjectsOfType(Type type) {
+		List<Object> l = new List<Object>();
+		foreach (GameObject g in EngineHost.AllObjects())
+			if (g.activeInHierarchy)
+				foreach (Component c in g.GetComponents<Component>())
+					if (type.IsInstanceOfType(c)) l.Add(c);
+		return l.ToArray();
+	}
 
 	public static void DontDestroyOnLoad(Object target) {
 		GameObject g = target as GameObject ?? (target as Component)?.gameObject;

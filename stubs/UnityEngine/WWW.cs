@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: WWW (a real HTTP GET or file:// read in the background), Caching (bundles
-// kept by url and version under Application.persistentDataPath) and AssetBundle (it only holds its bytes).
+// kept by url and version under Application.persistentDataPath) and AssetBundle (it holds nothing).
 using System;
 using System.IO;
 using System.Net;
@@ -53,7 +53,7 @@ public class WWW : CustomYieldInstruction, IDisposable {
 	public string error => aborted ? "aborted" : done ? err : null;
 	public byte[] bytes => done && !aborted ? data ?? new byte[0] : new byte[0];
 	public string text { get { byte[] b = bytes; return Encoding.UTF8.GetString(b, 0, b.Length).TrimStart('\uFEFF'); } }
-	public AssetBundle assetBundle => done && !aborted && err == null ? bundle ??= new AssetBundle(data) : null;
+	public AssetBundle assetBundle => done && !aborted && err == null ? bundle ??= new AssetBundle() : null;
 
 	// Stops a running request; a coroutine waiting on it goes on.
 	public void Dispose() {
@@ -131,11 +131,7 @@ public static class Caching {
 }
 
 public class AssetBundle : Object {
-	byte[] data;
-
-	internal AssetBundle(byte[] bytes) { data = bytes; }
-
 	public Object[] LoadAllAssets() => new Object[0];
-	public void Unload(bool unloadAllLoadedObjects) { data = null; }
+	public void Unload(bool unloadAllLoadedObjects) { }
 }
 }
