@@ -80,7 +80,6 @@ public static class HangarScene {
 		ssm.healthStatusColors = new Color[] { Color.green, new Color(0.6f, 1, 0), Color.yellow, new Color(1, 0.8f, 0), new Color(1, 0.6f, 0), new Color(1, 0.3f, 0), Color.red };
 		ssm.repairRoot = Obj("Repair", health, 0, -40);
 		ssm.repairTimerLabel = Label("RepairTimer", ssm.repairRoot.transform, 0, 0, "");
-		ssm.repairRoot.SetActive(false);
 		GenericButtonInterface repairAd = Button("RepairAd", health, 120, -40, "repairadbutton", 0, "REPAIR (AD)");
 		buttons.Add(repairAd);
 		ssm.repairAdButton = repairAd.gameObject;

@@ -92,6 +92,10 @@ public class HangarTests {
 		Assert.True(g.Active("RepairTimer") && !g.Active("RepairAd"));
 		DateTime due = DateTime.Parse(PolyPrefs.GetString("next-health-tickup"), CultureInfo.InvariantCulture);
 		Assert.InRange((due - DateTime.Now).TotalMinutes, 9, 10);
+		g.Run("click Missions");
+		g.Run("wait 1.2");
+		Assert.Contains("scene: shipselect", g.Run("click Back") + g.Run("wait 1"));
+		Assert.Matches("^9:5[0-9]$", g.Text("Repair/RepairTimer"));   // the countdown runs on again after a return
 
 		PolyPrefs.SetString("next-health-tickup", DateTime.Now.AddSeconds(-1).ToString(CultureInfo.InvariantCulture));
 		g.Run("wait 0.6");
