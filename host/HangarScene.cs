@@ -6,7 +6,7 @@ using static SceneKit;
 public static class HangarScene {
 	// per upgrade: the value of levels 1-4 (weapon level, damage, rate of fire, shield, support damage) and their costs
 	static readonly float[][] values = {
-		new[] { 0f, 1, 2, 3 }, new[] { 2f, 3, 4, 5 }, new[] { 0.9f, 0.8f, 0.7f, 0.6f }, new[] { 50f, 100, 150, 200 }, new[] { 2f, 3, 4, 5 } };
+		new[] { 1f, 2, 3, 4 }, new[] { 2f, 3, 4, 5 }, new[] { 0.9f, 0.8f, 0.7f, 0.6f }, new[] { 50f, 100, 150, 200 }, new[] { 2f, 3, 4, 5 } };
 	static readonly int[] costs = { 1000, 2500, 5000, 10000 };
 
 	public static void Build() {

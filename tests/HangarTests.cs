@@ -65,6 +65,7 @@ public class HangarTests {
 		Assert.Equal("Purchase upgrade for 1000 credits?", g.Text("purchase/Message"));
 		g.Run("click purchase/Cancel");
 		Assert.Equal(10000, Credits());
+		Assert.Equal(1, StaticData.curWeaponLevel);   // weapon level 1 is owned from the start
 		for (int i = 1; i <= 5; i++) {
 			g.Run("click Upgrade" + i);
 			g.Run("click purchase/OK");
@@ -73,7 +74,7 @@ public class HangarTests {
 		Assert.True(PolyPrefs.GetBool("ship1-upgrade1-level2") && PolyPrefs.GetBool("ship1-upgrade5-level1"));
 		Assert.True(g.Active("Upgrade1/Check2") && g.Active("Upgrade2/Check1") && !g.Active("Upgrade2/Check2"));
 		Assert.Equal("2500", g.Text("Upgrade2/Cost"));
-		Assert.Equal(1, StaticData.curWeaponLevel);
+		Assert.Equal(2, StaticData.curWeaponLevel);
 		Assert.Equal(2, StaticData.curWeaponDmgMod);
 		Assert.Equal(0.9f, StaticData.curWeaponROFmod);
 		Assert.Equal(50, StaticData.curShipShield);
