@@ -342,10 +342,18 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
                 easyUpdated.SetActive(true);
                 easyNew.SetActive(false);
             }
+            else
+            {
+                easyUpdated.SetActive(false);
+            }
             if (levelData[(lgc.levelID - 1) * 3].New())
             {
                 easyNew.SetActive(true);
                 easyUpdated.SetActive(false);
+            }
+            else
+            {
+                easyNew.SetActive(false);
             }
 
             if (levelData[(lgc.levelID - 1) * 3 +1].Available() == false)

@@ -17,7 +17,10 @@ public class MapTests {
 
 	[Fact]
 	public void J11_MissionMap() {
-		GameHost g = Map(() => Unlock("level-2-1", "level-3-1", "level-4-1", "level-1-2"));
+		GameHost g = Map(() => {
+			Unlock("level-2-1", "level-3-1", "level-4-1", "level-1-2");
+			PolyPrefs.SetBool("level-2-1-showNew", false);   // level 2 easy already fetched: neither new nor updated
+		});
 		Assert.True(g.Active("Level1/Updated") && g.Active("Level1/Glow") && !g.Active("Level1/Lock"));
 		Assert.True(g.Active("Level2/New") && !g.Active("Level2/Lock"));
 		Assert.True(g.Active("Level5/Lock") && g.Active("Level5/UnderConstruction") && !g.Active("Level5/Glow"));
@@ -37,7 +40,7 @@ public class MapTests {
 		Assert.True(g.Active("ConstructionMessage") && !g.Active("Difficulty"));
 		g.Run("click MessageOK");
 		g.Run("click Level2");
-		Assert.False(g.Active("Medium/UnderConstruction"));
+		Assert.False(g.Active("Medium/UnderConstruction") || g.Active("Easy/Updated") || g.Active("Easy/New"));
 		Assert.Equal(g.Find("LevelSelectCon").GetComponent<LevelSelectCon>().greyedoutColor, g.Find("Medium").GetComponent<UILabel>().color);
 		string refused = g.Run("click Medium") + g.Run("click Hard") + g.Run("wait 1");
 		Assert.DoesNotContain("scene:", refused);
