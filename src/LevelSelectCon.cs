@@ -177,7 +177,7 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
         {
             level = leveli;
             imageURL = WebServiceController.serverURL + "levelsdata/levelload-" + leveli.ToString() + ".png";
-            localFileName = Application.persistentDataPath + "levelload-" + leveli.ToString() + ".png";
+            localFileName = Application.persistentDataPath + "/levelload-" + leveli.ToString() + ".png";
             PolyPrefs.CreateIfMissing("loadimg-" + leveli.ToString(), false);
         }
 

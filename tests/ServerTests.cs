@@ -34,7 +34,7 @@ public class ServerTests {
 	public void J12_LoadingImages() {
 		var g = TestGame.New();
 		Assert.True(g.Until(() => PolyPrefs.GetBool("loadimg-3")), g.TakeOutput());
-		string file = Application.persistentDataPath + "levelload-3.png";
+		string file = Path.Combine(Application.persistentDataPath, "levelload-3.png");
 		byte[] img = File.ReadAllBytes(file);
 		File.Delete(file);
 		Assert.Equal(71, img.Length);
