@@ -42,6 +42,14 @@ public class LevelEndTests {
 		}
 	}
 
+	// whether each Feature object of the level is on, in the options' order: shadows, lighting, environment, post effects, extra effects
+	public static Func<bool>[] Features(GameHost g) {
+		Renderer backdrop = g.Find("Backdrop").GetComponent<Renderer>(), glow = g.Find("CoreGlow").GetComponent<Renderer>();
+		MonoBehaviour shadow = g.Find("BossShadow").GetComponent<PolyFakeShadowCon>();
+		return new Func<bool>[] { () => shadow.enabled, () => glow.enabled, () => g.Active("GullFlight"),
+			() => backdrop.material.shader.name == "SteelGrit/BloomBackdrop", () => g.Active("HeatHaze") };
+	}
+
 	static bool Won(GameHost g) { return g.Until(() => g.Find("YouWin")?.GetComponent<UIPanel>().alpha == 1f, 12); }
 
 	[Fact]
@@ -91,20 +99,17 @@ public class LevelEndTests {
 	[Fact]
 	public void J09_LevelOptionsReachFeatures() {
 		GameHost g = Level();
-		Renderer backdrop = g.Find("Backdrop").GetComponent<Renderer>(), glow = g.Find("CoreGlow").GetComponent<Renderer>();
-		MonoBehaviour shadow = g.Find("BossShadow").GetComponent<PolyFakeShadowCon>();
-		var settings = new (string button, string pref, Func<bool> on)[] {
-			("Shadows", "shadows", () => shadow.enabled), ("Lighting", "lighting_effects", () => glow.enabled),
-			("Environment", "environmental", () => g.Active("GullFlight")), ("PostEffects", "post_effects", () => backdrop.material.shader.name == "SteelGrit/BloomBackdrop"),
-			("ExtraEffects", "extra_effects", () => g.Active("HeatHaze")) };
+		Func<bool>[] on = Features(g);
+		string[] buttons = { "Shadows", "Lighting", "Environment", "PostEffects", "ExtraEffects" };
+		string[] prefs = { "shadows", "lighting_effects", "environmental", "post_effects", "extra_effects" };
 		g.Run("click PauseButton");
 		g.Run("click OptionsButton");
-		foreach (var s in settings) {
-			bool was = PolyPrefs.GetBool("feature-" + s.pref);
-			Assert.Equal(was, s.on());
-			g.Run("click " + s.button);
-			Assert.Equal(!was, PolyPrefs.GetBool("feature-" + s.pref));
-			Assert.Equal(!was, s.on());
+		for (int i = 0; i < 5; i++) {
+			bool was = PolyPrefs.GetBool("feature-" + prefs[i]);
+			Assert.Equal(was, on[i]());
+			g.Run("click " + buttons[i]);
+			Assert.Equal(!was, PolyPrefs.GetBool("feature-" + prefs[i]));
+			Assert.Equal(!was, on[i]());
 		}
 	}
 

@@ -56,8 +56,8 @@ public class TitleTests {
 		Assert.Contains("scene: level-1-1", g.Run("wait 0.5"));
 
 		// in the level the Up arrow switches every Feature object to the other state, and again back
-		Func<bool[]> features = () => new[] { g.Find("Backdrop").GetComponent<Renderer>().material.shader.name == "SteelGrit/BloomBackdrop",
-			g.Find("CoreGlow").GetComponent<Renderer>().enabled, g.Find("BossShadow").GetComponent<PolyFakeShadowCon>().enabled, g.Active("HeatHaze"), g.Active("GullFlight") };
+		Func<bool>[] on = LevelEndTests.Features(g);
+		Func<bool[]> features = () => on.Select(f => f()).ToArray();
 		bool[] was = features();
 		g.Run("key UpArrow");
 		Assert.Equal(was.Select(on => !on), features());
