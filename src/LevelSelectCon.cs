@@ -454,6 +454,7 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
         if (www.error != null)
         {
             ret.text = "ERROR: " + www.error;
+            yield break;
         }
 
         AssetBundle ab = www.assetBundle;
@@ -564,7 +565,7 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
     {
         if (www == null || (!string.IsNullOrEmpty(www.error)))
         {
-            Debug.LogError("SOMETHING WENT WRONG: " + www.error);
+            Debug.LogError("SOMETHING WENT WRONG: " + (www == null ? "no request" : www.error));
         }
         else
         {
@@ -595,7 +596,7 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
         lastLevelID = lvlid;
         lastDifficultyID = difficulty;
         lastShowProgress = showProgress;
-        lastShowProgress = showLoadScreen;
+        lastShowLoadScreen = showLoadScreen;
         yield return new WaitForSeconds(0.6f);
         if (showProgress)
         {
@@ -784,7 +785,7 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
             yield return new WaitForSeconds(1.0f);
             StartCoroutine(WatchLevelLoad());
             Application.LoadLevel("level-" + lvlid.ToString() + "-" + difficulty.ToString());
-            if (lvlid == 1) {
+            if (lvlid == 1 && difficulty == 1) {
                 Application.LoadLevel("level-1-1");
             }
         }

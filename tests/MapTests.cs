@@ -92,5 +92,17 @@ public class MapTests {
 		Assert.True(g.Until(() => EngineHost.CurrentScene == "level-2-1"), g.TakeOutput());
 		Assert.True(Caching.IsVersionCached(url, 1));
 		Assert.False(PolyPrefs.GetBool("level-2-1-showNew"));
+
+		g = Map(() => {   // level 1 challenge, once the server offers it: its own scene, not easy's
+			Unlock("level-1-2");
+			PolyPrefs.SetBool("level-1-2-available", true);
+			PolyPrefs.SetString("level-1-2-url", "http://127.0.0.1:8089/bundles/level-2-2.unity3d");
+		});
+		g.Run("click Level1");
+		g.Run("click Medium");
+		g.Run("wait 0.7");
+		g.Run("click DownloadConfirm");
+		Assert.True(g.Until(() => EngineHost.CurrentScene.StartsWith("level-")), g.TakeOutput());
+		Assert.Equal("level-1-2", EngineHost.CurrentScene);
 	}
 }
