@@ -317,8 +317,6 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             closeWindowAS.Play();
         }
         else if (gbi.strValue == "repairadbutton") {
-            PolyPrefs.SetInt("death-count",0);
-            PolyPrefs.Flush();
             wasRepairAd = true;
             AdColonyController.ShowAd();
         }
@@ -460,8 +458,13 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
 
     public void OnV4CResult(bool success, string currencyName, int currencyReward) {
         ValnenexAllSounds.Resume();
-        if (wasRepairAd && success) {
+        if (wasRepairAd) {
             wasRepairAd = false;
+            if (success) {
+                PolyPrefs.SetInt("death-count",0);
+                PolyPrefs.SetString("next-health-tickup","NONE");
+                PolyPrefs.Flush();
+            }
             return;
         }
 
@@ -575,8 +578,8 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
     }
 
     void FriendRequestCallBack(FBResult result) {
-        Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(result.Text);
-        if (!data.ContainsKey("to")) return;
+        Dictionary<string, object> data = Json.Deserialize(result.Text) as Dictionary<string, object>;
+        if (data == null || !data.ContainsKey("to")) return;
         List<object> invitedList = (List<object>)data["to"];
         int num = invitedList.Count;
         Debug.Log("FriendRequest returned with: " + num);

@@ -123,6 +123,9 @@ public class HangarTests {
 		AdColonyController.TestMakeAvailable(500);
 		g.Run("wait 0.6");
 		Assert.True(g.Active("AdAvailable") && g.Active("RepairAd"));
+		AdColonyController.TestMakeAvailable(0);   // a failed repair ad leaves the next ad paying
+		g.Run("click RepairAd");
+		AdColonyController.TestMakeAvailable(500);
 		g.Run("click Ad");
 		Assert.Equal(500, Credits());
 		Assert.True(g.Active("AdNotAvailable"));
