@@ -395,6 +395,7 @@ public virtual float Progress() {
 		for(int i = 0; i < allAchievements.Count; i++) {
 			if(allAchievements[i].groupID == groupName) {
 				if(allAchievements[i].Check()) {
+					allAchievements[i].MarkAsAchieved();
 					all.Add(allAchievements[i]);
 				}
 			}

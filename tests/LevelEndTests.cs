@@ -256,5 +256,8 @@ public class LevelEndTests {
 		Assert.True(PolyPrefs.GetBool("achievement-level-3-2-nodamage"));
 		Rule("level-3-findAllSecrets", () => StaticData.secretIDsFound.AddRange(new[] { "secret-3-1", "secret-3-2", "secret-3-3", "secret-3-4" }),
 			() => StaticData.secretIDsFound.Add("secret-3-5"));
+		StaticData.curLevelInt = 4;   // a group's check saves what it earns: reported once
+		Assert.Equal("level-4-2-nodamage", Assert.Single(SteelAchievements.RunCheckOnGroup("Untouchable")).achievementID);
+		Assert.Empty(SteelAchievements.RunCheckOnGroup("Untouchable"));
 	}
 }
