@@ -86,8 +86,10 @@ public sealed class GameHost {
 	// The active object "NAME", "PARENT/NAME" (the end of its path), or "NAME#N" (the Nth of that name, from 1).
 	public GameObject Find(string name) {
 		int n = 1, hash = name.LastIndexOf('#');
-		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int nth)) {
+			n = nth;
 			name = name.Substring(0, hash);
+		}
 		foreach (GameObject go in EngineHost.AllObjects())
 			if (go.activeInHierarchy && Matches(go, name) && --n == 0)
 				return go;
