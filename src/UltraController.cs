@@ -134,7 +134,11 @@ public class UltraController : MonoBehaviour {
 				curSSA++;
 			}else{
 				nextShipSpecifcTime = Mathf.Infinity;
-				nextActionTime = 0.0f;
+				if(afterUltraActions != null && afterUltraActions.Length > 0){
+					nextActionTime = 0.0f;
+				}else{
+					ShowVictoryScreen();
+				}
 			}
 		}
 

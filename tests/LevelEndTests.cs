@@ -166,6 +166,7 @@ public class LevelEndTests {
 		Assert.False(PolyPrefs.GetBool("level-2-1-unlocked") || PolyPrefs.GetBool("level-1-2-unlocked"));
 		Get("SupplyCache2").GetComponent<TouchableSecret>().CollisionEvent(null);   // a tap on the cache
 		Ship.SendMessage("WorkHit", 255);
+		Get("Ultra").GetComponent<UltraController>().afterUltraActions = new UltraController.AfterUltraAction[0];   // the ship's strike alone
 		BeatBoss(g);
 		Assert.True(Won(g));
 		int coins = StaticData.coinPickedUp;
