@@ -47,11 +47,12 @@ public static partial class LevelScene {
 		warn.to = Color.red;
 		AudioSource alarm = Audio("bossalarm", Obj("Alarm", acts).transform);
 		alarm.gameObject.AddComponent<TweenAudioSource>();
+		MSEAction volley = Act("Volley", acts, 1.5f, Audio("bossvolley", acts), new TweenAction { tween = warn });
+		volley.isLoopable = false;   // the opening volley; then the sweeps in turn
 		MSEStage one = Stage("Stage1", b, new[] { left, right },
 			Act("Arrive", acts, 2.5f, alarm, Slide(move, 0), null, radar, "HatchOpen"),
 			Act("Stage1Out", acts, 1, Audio("bossroar", acts)),
-			Group("Stage1Attack", acts, Act("Volley", acts, 1.5f, Audio("bossvolley", acts), new TweenAction { tween = warn }),
-				Act("SweepLeft", acts, 2, null, Slide(move, -4)), Act("SweepRight", acts, 2, null, Slide(move, 4))),
+			Group("Stage1Attack", acts, volley, Act("SweepLeft", acts, 2, null, Slide(move, -4)), Act("SweepRight", acts, 2, null, Slide(move, 4))),
 			new MSEStage.StageOverActions { goEnable = dome }, new MSEStage.StageOverActions { scriptEnable = radar });
 
 		// stage 2: the core's gun swings (WeaponMoveRotTween's tween), its barrier colliders come up one by one

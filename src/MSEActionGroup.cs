@@ -27,16 +27,13 @@ public class MSEActionGroup : MonoBehaviour, IActionComplete {
 
     public void Progress()
     {
-        actions[currentAction].Play();
+        int playing = currentAction;
         currentAction = (currentAction + 1) % actions.Length;
+        actions[playing].Play();
     }
 
     public void ActionCompleted(MSEAction msea)
     {
-        if (!msea.isLoopable && msea.alreadyPlayed)
-        {
-            SkipAction();
-        }
         Progress();
     }
 

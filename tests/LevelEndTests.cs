@@ -61,7 +61,8 @@ public class LevelEndTests {
 			Assert.Equal(stage1, g.Active("ShieldDome") && Get("BossRadar").GetComponent<RotateOverTime>().enabled);
 			Assert.Equal(part != "BossGunL", g.Active("BossGunL/Wreck"));
 			if (part == "BossGunL")
-				Assert.True(g.Until(() => Get("Boss").transform.localPosition.x < -3, 5), "attack loop: volley, sweep left");
+				foreach (float x in new float[] { -4, 4, -4 })   // the opening volley once, then the sweeps in turn
+					Assert.True(g.Until(() => Mathf.Abs(Get("Boss").transform.localPosition.x - x) < 1, 5), "attack loop: sweep to " + x);
 		});
 		Assert.True(g.Until(() => g.Active("A11Ultra"), 2) && !g.Active("N5Ultra") && !StaticData.canTakeDamage);
 		Assert.True(g.Until(() => g.Active("A11Strike"), 3) && !g.Active("A11Ultra"));
