@@ -119,6 +119,7 @@ public class ExplosionController : MonoBehaviour
     public void RunExplosion()
     {
         this.gameObject.SetActive(true);
+        this.enabled = true;
         
         
         if(deparent == DEPARENTTYPE.MAINCAM)

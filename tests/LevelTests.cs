@@ -288,5 +288,6 @@ public class LevelTests {
 		}, 60);
 		for (int i = 0; i < events.Length; i++)
 			Assert.InRange(at[i], events[i].z, events[i].z + events[i].late + .1f);
+		Assert.True(Fly(g, () => !Get<Transform>("BridgeExplosion").gameObject.activeSelf, 1.3f), "the bridge explosion ends after its 1.2 s");
 	}
 }
