@@ -586,10 +586,12 @@ public static partial class LevelScene {
 		bomber.gameObject.SetActive(false);
 
 		Animation gate = Add<Animation>("Gate", Root, 0, G, 110);
-		gate.clip = new AnimationClip { name = "GateOpen", length = 1 };
+		gate.clip = new AnimationClip { name = "GateShut", length = 1 };   // the default clip; the event plays the opening
 		gate.AddClip(gate.clip, gate.clip.name);
+		AnimationClip open = new AnimationClip { name = "GateOpen", length = 1 };
+		gate.AddClip(open, open.name);
 		Set(Ev<PositionEventPlayAnimations>("EventGate", 106), "animations",
-			new[] { new PositionEventPlayAnimations.AnimationItem { animatior = gate, clip = gate.clip, speed = 1 } });
+			new[] { new PositionEventPlayAnimations.AnimationItem { animatior = gate, clip = open, speed = 1 } });
 
 		AnimationGroupController lights = Add<AnimationGroupController>("Lights", Root, 0, G, 118);
 		Animation[] lamps = { Add<Animation>("LampLeft", lights.transform, -14), Add<Animation>("LampRight", lights.transform, 14) };

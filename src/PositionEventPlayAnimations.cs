@@ -17,7 +17,7 @@ public class PositionEventPlayAnimations : PositionEventBase {
 
 		for(int i =0; i < animations.Length; i++){
 			animations[i].animatior[animations[i].clip.name].speed = animations[i].speed;
-			animations[i].animatior.Play();
+			animations[i].animatior.Play(animations[i].clip.name);
 		}
 	}
 }

@@ -276,7 +276,7 @@ public class LevelTests {
 			(56, 0, () => Get<Transform>("Wave2").gameObject.activeSelf),
 			(70, 0, () => !scout.activeSelf),
 			(84, 0, () => Get<Transform>("Bomber").gameObject.activeSelf),
-			(106, 0, () => Get<Animation>("Gate").isPlaying),
+			(106, 0, () => Get<Animation>("Gate")["GateOpen"].time > 0),
 			(112, 0, () => Get<Animation>("LampRight").isPlaying),
 			(124, 1.25f, () => Get<Transform>("BridgeExplosion").gameObject.activeSelf) };
 		float[] at = new float[events.Length];
