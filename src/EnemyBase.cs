@@ -103,6 +103,7 @@ public class EnemyBase : MonoBehaviour, IPolyCollider
         //quick cache to not have to do a MainCamera.main query each time we need to compute a position
         mainCam = Camera.main;
         curHP = hp;
+        curShield = shield;
         lastHitID = -1;
         r = new Ray();
         alreadyDied = false;
@@ -224,7 +225,7 @@ public class EnemyBase : MonoBehaviour, IPolyCollider
     
     protected void TakeDamage(int dmg)
     {
-        if (shield <= 0){
+        if (curShield <= 0){
             curHP -= dmg;
             if (optHealthBar != null){
                 optHealthBar.gameObject.SetActive(true);
@@ -254,7 +255,7 @@ public class EnemyBase : MonoBehaviour, IPolyCollider
             
         }
         else{
-            shield -= dmg;
+            curShield -= dmg;
         }
         
         //run the death after we take the damage
@@ -279,6 +280,7 @@ public class EnemyBase : MonoBehaviour, IPolyCollider
     
     //used for enemies that use multiple hit points
     protected int curHP;
+    protected int curShield;
 
     protected void RunDeath()
     {
@@ -393,6 +395,7 @@ public class EnemyBase : MonoBehaviour, IPolyCollider
         
         lastHitID = -1;
         curHP = hp;
+        curShield = shield;
     }
     #endregion
 }

@@ -127,7 +127,7 @@ public class LevelTests {
 		g.Run("press " + At(OnScreen(Ship.translateContainer)));   // firing straight at the scout
 		List<(int, int)> seen = new List<(int, int)>();
 		Assert.True(Fly(g, () => {
-			(int, int) v = (F<int>(scout, "shield"), F<int>(scout, "curHP"));
+			(int, int) v = (F<int>(scout, "curShield"), F<int>(scout, "curHP"));
 			if (seen.Count == 0 || seen[seen.Count - 1] != v)
 				seen.Add(v);
 			return F<bool>(scout, "alreadyDied");
@@ -139,6 +139,8 @@ public class LevelTests {
 		Assert.Equal((1, 60, 6), (StaticData.enemiesDestroyed, StaticData.currentLevelScore, StaticData.damageCaused));
 		g.Frames(60);   // still firing through where it was: it died once
 		Assert.Equal(1, StaticData.enemiesDestroyed);
+		scout.ReInit();   // as a pool readies an enemy again: shield and health back
+		Assert.Equal((2, 6), (F<int>(scout, "curShield"), F<int>(scout, "curHP")));
 	}
 
 	[Fact]
