@@ -23,7 +23,7 @@ public class PolyFakeShadowZone : MonoBehaviour
 
         myUID = transform.position.x + transform.position.y + transform.position.z;
         
-        if(allZones.ContainsKey(myUID))
+        if(allZones.ContainsKey(myUID) && allZones[myUID] != null)//a destroyed zone's key (a level loaded again) is free
         {
             Debug.LogWarning("Shadow Zone generated same, UID, move it slightly to generate a different key", gameObject);
             return;
@@ -33,7 +33,7 @@ public class PolyFakeShadowZone : MonoBehaviour
             defaultShadowZone = this;
 
 
-        allZones.Add(myUID, this);
+        allZones[myUID] = this;
         enabled = false;//no need to be updating this actually
     }
 }

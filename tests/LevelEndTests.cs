@@ -127,6 +127,7 @@ public class LevelEndTests {
 		Assert.Equal("9", g.Text("GameOver/Countdown"));
 		Assert.Equal("coin-1", Icon(g, "GameOver", 1).sprite2D.name);   // 10000 credits
 		Assert.Contains("scene: level-1-1", g.Run("click Yes") + g.Run("wait 1.3"));
+		Assert.True(PolyFakeShadowZone.defaultShadowZone == g.Find("DefaultShadowZone").GetComponent<PolyFakeShadowZone>());   // the new level's zones registered
 
 		g.Frames(130);
 		g.Run("click StartButton");
