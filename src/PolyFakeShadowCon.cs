@@ -88,9 +88,9 @@ public class PolyFakeShadowCon : MonoBehaviour
                 Vector3 collVec = result.transform.position;//delear we are raycasting onto a shadow zone collider
                 float zoneKey = collVec.x + collVec.y + collVec.z;
 
-                PolyFakeShadowZone zone = PolyFakeShadowZone.allZones[zoneKey];//KeyNotFoundException it means
-                //that there is a shadow zone not registered in
-                //the allZones error will be thrown here
+                PolyFakeShadowZone zone = null;
+                PolyFakeShadowZone.allZones.TryGetValue(zoneKey, out zone);//stays null if the collider hit
+                //is not a shadow zone registered in the allZones (the ground)
               
                 if (zone != null)
                 {
