@@ -50,6 +50,9 @@ public class WaypointGroup : MonoBehaviour {
 		}
 		lastwptFalloff = 0.0f;
 		lastWpt = 0;
+		lastWptPercentage = 0.0f;
+		lastDistToWpt = float.PositiveInfinity;
+		movementFilter.Zero();
 		
 		curWaypointDist = Vector3.Distance( waypointFollower.position, waypoints[0].myT.position );
 		

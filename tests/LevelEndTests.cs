@@ -114,6 +114,17 @@ public class LevelEndTests {
 		}
 	}
 
+	// the environment's gulls fly their path; played again, they start from its first waypoint
+	[Fact]
+	public void J09_GullFlightPlaysAgain() {
+		GameHost g = Level(() => PolyPrefs.SetBool("feature-environmental", true));
+		WaypointGroup flight = Get("GullFlight").GetComponent<WaypointGroup>();
+		Assert.True(g.Until(() => !flight.enabled, 30));
+		flight.Play(.5f);
+		g.Frames(1);
+		Assert.Equal(0, TestGame.Field<int>(flight, "curWaypoint"));
+	}
+
 	[Fact]
 	public void J23_GameOver() {
 		GameHost g = Level(() => PolyPrefs.SetLong("credits", 9999));
