@@ -26,6 +26,7 @@ public class MultiStageEnemy : MonoBehaviour, IActionComplete {
 
 	public void RunMSE() {
 		isFinished = false;
+		completedStages = 0;
 		enemyStages[0].RunStage();
 	}
 
