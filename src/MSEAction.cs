@@ -144,6 +144,7 @@ public class MSEAction : MonoBehaviour {
                 if (animationActions[i].animationSpeed > 0)
                 {
                     animationActions[i].animation.AddClip(animationActions[i].animClip, animationActions[i].animClip.name);
+                    animationActions[i].animation[animationActions[i].animClip.name].speed = animationActions[i].animationSpeed;
                     animationActions[i].animation.Play(animationActions[i].animClip.name);
                 }
                 else{

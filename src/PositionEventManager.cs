@@ -22,7 +22,8 @@ private List<PositionEventBase> events_ = new List<PositionEventBase>();
 				positionEvents.Add(cPEB);
 			}
 		}
-		events = positionEvents.ToArray();
+		if(getChildrenEvents)
+			events = positionEvents.ToArray();
 		events_.Clear();
 
 		for(int e =0; e < events.Length; e++){

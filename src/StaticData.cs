@@ -24,6 +24,7 @@ public class StaticData : MonoBehaviour {
 		if(curLoadedLevel != null) {
 			Destroy(curLoadedLevel.gameObject);	
 		}
+		lastLoadedLevel = curLoadedLevel;
 		curLoadedLevel = cur;
 	}
 	

@@ -40,7 +40,7 @@ public class YouWinController : MonoBehaviour ,IGenericButton {
 			
 			this.panel.alpha = i;
 			
-			yield return new WaitForSeconds( 0.1f );
+			yield return new WaitForSeconds( fadeInTime * 0.1f );
 		}
 		
 		this.panel.alpha = 1f;
