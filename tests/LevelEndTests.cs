@@ -61,7 +61,8 @@ public class LevelEndTests {
 			Assert.Equal(stage1, g.Active("ShieldDome") && Get("BossRadar").GetComponent<RotateOverTime>().enabled);
 			Assert.Equal(part != "BossGunL", g.Active("BossGunL/Wreck"));
 			if (part == "BossGunL")
-				Assert.True(g.Until(() => Get("Boss").transform.localPosition.x < -3, 5), "attack loop: volley, sweep left");
+				foreach (float x in new float[] { -4, 4, -4 })   // the opening volley once, then the sweeps in turn
+					Assert.True(g.Until(() => Mathf.Abs(Get("Boss").transform.localPosition.x - x) < 1, 5), "attack loop: sweep to " + x);
 		});
 		Assert.True(g.Until(() => g.Active("A11Ultra"), 2) && !g.Active("N5Ultra") && !StaticData.canTakeDamage);
 		Assert.True(g.Until(() => g.Active("A11Strike"), 3) && !g.Active("A11Ultra"));
@@ -113,6 +114,17 @@ public class LevelEndTests {
 		}
 	}
 
+	// the environment's gulls fly their path; played again, they start from its first waypoint
+	[Fact]
+	public void J09_GullFlightPlaysAgain() {
+		GameHost g = Level(() => PolyPrefs.SetBool("feature-environmental", true));
+		WaypointGroup flight = Get("GullFlight").GetComponent<WaypointGroup>();
+		Assert.True(g.Until(() => !flight.enabled, 30));
+		flight.Play(.5f);
+		g.Frames(1);
+		Assert.Equal(0, TestGame.Field<int>(flight, "curWaypoint"));
+	}
+
 	[Fact]
 	public void J23_GameOver() {
 		GameHost g = Level(() => PolyPrefs.SetLong("credits", 9999));
@@ -126,6 +138,7 @@ public class LevelEndTests {
 		Assert.Equal("9", g.Text("GameOver/Countdown"));
 		Assert.Equal("coin-1", Icon(g, "GameOver", 1).sprite2D.name);   // 10000 credits
 		Assert.Contains("scene: level-1-1", g.Run("click Yes") + g.Run("wait 1.3"));
+		Assert.True(PolyFakeShadowZone.defaultShadowZone == g.Find("DefaultShadowZone").GetComponent<PolyFakeShadowZone>());   // the new level's zones registered
 
 		g.Frames(130);
 		g.Run("click StartButton");
@@ -166,6 +179,7 @@ public class LevelEndTests {
 		Assert.False(PolyPrefs.GetBool("level-2-1-unlocked") || PolyPrefs.GetBool("level-1-2-unlocked"));
 		Get("SupplyCache2").GetComponent<TouchableSecret>().CollisionEvent(null);   // a tap on the cache
 		Ship.SendMessage("WorkHit", 255);
+		Get("Ultra").GetComponent<UltraController>().afterUltraActions = new UltraController.AfterUltraAction[0];   // the ship's strike alone
 		BeatBoss(g);
 		Assert.True(Won(g));
 		int coins = StaticData.coinPickedUp;

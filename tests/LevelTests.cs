@@ -127,7 +127,7 @@ public class LevelTests {
 		g.Run("press " + At(OnScreen(Ship.translateContainer)));   // firing straight at the scout
 		List<(int, int)> seen = new List<(int, int)>();
 		Assert.True(Fly(g, () => {
-			(int, int) v = (F<int>(scout, "shield"), F<int>(scout, "curHP"));
+			(int, int) v = (F<int>(scout, "curShield"), F<int>(scout, "curHP"));
 			if (seen.Count == 0 || seen[seen.Count - 1] != v)
 				seen.Add(v);
 			return F<bool>(scout, "alreadyDied");
@@ -139,6 +139,8 @@ public class LevelTests {
 		Assert.Equal((1, 60, 6), (StaticData.enemiesDestroyed, StaticData.currentLevelScore, StaticData.damageCaused));
 		g.Frames(60);   // still firing through where it was: it died once
 		Assert.Equal(1, StaticData.enemiesDestroyed);
+		scout.ReInit();   // as a pool readies an enemy again: shield and health back
+		Assert.Equal((2, 6), (F<int>(scout, "curShield"), F<int>(scout, "curHP")));
 	}
 
 	[Fact]
@@ -276,7 +278,7 @@ public class LevelTests {
 			(56, 0, () => Get<Transform>("Wave2").gameObject.activeSelf),
 			(70, 0, () => !scout.activeSelf),
 			(84, 0, () => Get<Transform>("Bomber").gameObject.activeSelf),
-			(106, 0, () => Get<Animation>("Gate").isPlaying),
+			(106, 0, () => Get<Animation>("Gate")["GateOpen"].time > 0),
 			(112, 0, () => Get<Animation>("LampRight").isPlaying),
 			(124, 1.25f, () => Get<Transform>("BridgeExplosion").gameObject.activeSelf) };
 		float[] at = new float[events.Length];
@@ -288,5 +290,6 @@ public class LevelTests {
 		}, 60);
 		for (int i = 0; i < events.Length; i++)
 			Assert.InRange(at[i], events[i].z, events[i].z + events[i].late + .1f);
+		Assert.True(Fly(g, () => !Get<Transform>("BridgeExplosion").gameObject.activeSelf, 1.3f), "the bridge explosion ends after its 1.2 s");
 	}
 }
