@@ -27,13 +27,16 @@ public class MSEActionGroup : MonoBehaviour, IActionComplete {
 
     public void Progress()
     {
-        int playing = currentAction;
+        actions[currentAction].Play();
         currentAction = (currentAction + 1) % actions.Length;
-        actions[playing].Play();
     }
 
     public void ActionCompleted(MSEAction msea)
     {
+        if (!actions[currentAction].isLoopable && actions[currentAction].alreadyPlayed)
+        {
+            SkipAction();
+        }
         Progress();
     }
 
