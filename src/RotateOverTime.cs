@@ -27,6 +27,7 @@ public class RotateOverTime : MonoBehaviour{
         private AvgFilterF tfilter = new AvgFilterF(60);
 
         private float updateRate = 0.02f;
+        private float sinceUpdate = 0.0f;
     #endregion
 
     void Awake()
@@ -45,13 +46,13 @@ public class RotateOverTime : MonoBehaviour{
     void Update()
     {
         
-        
+        sinceUpdate += Time.deltaTime;
         if(nextUpdate < Time.time)
         {
             
             if(myT != null)
             {
-                float movementTime = Time.deltaTime;
+                float movementTime = sinceUpdate;
                 myT.Rotate(rotationVector, movementTime * rotSpeed, space);
                 myT.position += (translationForward * movementTime * transSpeed);
                 
@@ -59,7 +60,7 @@ public class RotateOverTime : MonoBehaviour{
             }
             else if(optGroup != null)
             {
-                float movementTime = Time.deltaTime;
+                float movementTime = sinceUpdate;
                 
                 float rotMultiple = movementTime * rotSpeed;
                 for(int i = 0; i < optGroup.Length; i++)
@@ -70,7 +71,7 @@ public class RotateOverTime : MonoBehaviour{
                 
                 nextUpdate = Time.time + updateRate;
             }
-            
+            sinceUpdate = 0.0f;
         }
     }
 }

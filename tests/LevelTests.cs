@@ -242,6 +242,10 @@ public class LevelTests {
 		g.Run("release");
 		Assert.Equal(new[] { "secret-1-1", "secret-1-2" }, StaticData.secretIDsFound);
 		Assert.Equal(5, EngineHost.AllObjects().Count(o => o.name == "Coin(Clone)" && o.activeInHierarchy && Vector3.Distance(o.transform.position, cache.position) < 2.2f));
+		Transform spin = EngineHost.AllObjects().First(o => o.name == "Coin(Clone)" && o.activeInHierarchy).GetComponent<CoinProjectile>().rot.transform;
+		float y = spin.eulerAngles.y;
+		g.Frames(30);
+		Assert.Equal(90, (spin.eulerAngles.y - y + 360) % 360, 0);   // the coins spin at 180 degrees a second
 	}
 
 	[Fact]
