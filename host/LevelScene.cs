@@ -326,7 +326,7 @@ public static partial class LevelScene {
 			if (l == 1) {
 				SinusoidalWeapon w = Weapon<SinusoidalWeapon>("Wave", t, .4f, 1, 10);
 				Set(w, "projectile", Shot<SinusoidalProjectile>("WaveShot", L.PLAYERSHOT, .3f));
-				Set(w, "amplitudeRange", new Vector2(.02f, .05f));
+				Set(w, "amplitudeRange", new Vector2(1.2f, 3f));   // sideways speed, units a second
 				Set(w, "frequencyRange", new Vector2(4, 8));
 				ws.Add(w);
 			} else if (l == 2) {
@@ -334,7 +334,7 @@ public static partial class LevelScene {
 				HomingProjectile h = Shot<HomingProjectile>("Sidewinder", L.PLAYERSHOT, .35f);
 				Set(h, "isSidewinder", true);
 				Set(h, "freqRange", new Vector2(1, 2));
-				Set(h, "ampRange", new Vector2(.5f, 1));
+				Set(h, "ampRange", new Vector2(30, 60));   // turn, degrees a second
 				Set(w, "projectile", h);
 				Set(w, "targetIsPlayer", false);
 				Set(w, "projectileSpeed", 9f);

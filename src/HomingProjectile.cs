@@ -111,7 +111,7 @@ public class HomingProjectile : ProjectilBase
         {
             sinStep += speed*0.1f*Time.deltaTime;
             float rotSpeed = Mathf.Sin(sinStep*freq)*amp;
-            myT.Rotate(Vector3.up, rotSpeed, Space.World);
+            myT.Rotate(Vector3.up, rotSpeed * Time.deltaTime, Space.World);
         }
     }
 

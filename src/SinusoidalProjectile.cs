@@ -20,14 +20,15 @@ public class SinusoidalProjectile : ProjectilBase {
 	}
 
 	public void ShotData(Vector3 path, Vector3 rightAngle, float speedi){
+		Init ();
 		rightVec = rightAngle;
 		forwardPath = path;
 		speed = speedi;
 		posf = Mathf.PI;
-		Init ();
 	}
 
 	public void ShotData(Vector3 path, Vector3 rightAngle, float speedi, int penValue, float timeAlive){
+		Init();
 		rightVec = rightAngle;
 		penetrateValue = penValue;
 		this.timeAlive = timeAlive;
@@ -35,7 +36,6 @@ public class SinusoidalProjectile : ProjectilBase {
 		myT.forward = forwardPath;
 		speed = speedi;
 		posf = Mathf.PI;
-		Init();
 	}
 
 	public void SetSineData(SineData[] datai){
@@ -60,7 +60,7 @@ public class SinusoidalProjectile : ProjectilBase {
 			rp += Mathf.Sin(posf * sineWaveData[i].frequency) * sineWaveData[i].amplitude;
 		}
 		
-		myT.position += np + rightVec * rp;
+		myT.position += np + rightVec * rp * Time.deltaTime;
 	}
 
 	protected override void OnFree ()

@@ -47,8 +47,10 @@ public class SinusoidalWeapon : WeaponControllerBase
 		
 		ply.SetDamage(actualDamage);
 		
+		sineData = new SinusoidalProjectile.SineData[sineAdditions];
 		for(int i=0;i<sineData.Length;i++)
 		{
+			sineData[i] = new SinusoidalProjectile.SineData();
 			sineData[i].amplitude = Random.Range(amplitudeRange.x, amplitudeRange.y);
 			sineData[i].frequency = Random.Range(frequencyRange.x, frequencyRange.y);
 		}

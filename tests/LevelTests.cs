@@ -121,6 +121,34 @@ public class LevelTests {
 	}
 
 	[Fact]
+	public void J14_SineWaveShots() {
+		GameHost g = Level(9999, 10, 1);
+		g.Run("press " + At(OnScreen(Ship.translateContainer)));
+		Assert.True(Fly(g, () => Count("WaveShot(Clone)") > 0, 2));
+		SinusoidalProjectile first = Get<SinusoidalProjectile>("WaveShot(Clone)");
+		SinusoidalProjectile.SineData wave = F<SinusoidalProjectile.SineData[]>(first, "sineWaveData")[0];
+		(float, float) had = (wave.amplitude, wave.frequency);
+		Assert.True(Fly(g, () => Count("WaveShot(Clone)") > 1, 2));
+		Assert.Equal(had, (wave.amplitude, wave.frequency));   // a later shot leaves the earlier one's wave alone
+
+		// paused, the shots stand still
+		g.Run("click PauseButton");
+		Vector3 at = first.transform.position;
+		g.Frames(30);
+		Assert.Equal(at, first.transform.position);
+
+		// and the sidewinders' weave too
+		g = Level(9999, 10, 2);
+		g.Run("press " + At(OnScreen(Ship.translateContainer)));
+		Assert.True(Fly(g, () => Count("Sidewinder(Clone)") > 0, 2));
+		Transform sidewinder = Get<Transform>("Sidewinder(Clone)");
+		g.Run("click PauseButton");
+		Quaternion heading = sidewinder.rotation;
+		g.Frames(30);
+		Assert.Equal(heading, sidewinder.rotation);
+	}
+
+	[Fact]
 	public void J15_EnemyShieldHealthDeath() {
 		GameHost g = Level();
 		EnemyBase scout = Get<EnemyBase>("Scout");
