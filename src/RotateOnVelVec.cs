@@ -51,7 +51,7 @@ public class RotateOnVelVec : MonoBehaviour
                 Vector3 sendPos = (myT.position - MovementControl.camCurPos) + (normalizedHeading * 20.0f);
                 
                 Quaternion qBefore = myT.rotation;
-                myT.LookAt(posFilter.AddSampleAndCalc(transform.position + sendPos));
+                myT.LookAt(posFilter.AddSampleAndCalc(sendPos) + MovementControl.camCurPos);
                 Quaternion qAfter = myT.rotation;
                 myT.rotation = qBefore;
                 
