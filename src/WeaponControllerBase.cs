@@ -54,6 +54,7 @@ public class WeaponControllerBase : MonoBehaviour
 	protected float cooldownMult = 1.0f;
 	
 	protected float actualRof = 1;
+	protected float rofBoost = 0;
 	protected int actualBurstCount = 1;
 	protected float actualCooldown;
 	
@@ -95,7 +96,7 @@ public class WeaponControllerBase : MonoBehaviour
 	
 	public virtual void Reset()
 	{
-		actualRof = rateOfFire * rofMult;
+		actualRof = rateOfFire * rofMult - rofBoost;
 		
 		actualAmmoLife = ammoLifeTime * ammoLifeMult;
 		actualAmmoVel = muzzleVelocity * ammoVelMult;
@@ -317,6 +318,7 @@ public class WeaponControllerBase : MonoBehaviour
 	
 	public void BoostROF(float boostAmnt)
 	{
+		rofBoost += boostAmnt;
 		actualRof -= boostAmnt;
 	}
 	

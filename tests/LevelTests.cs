@@ -149,6 +149,19 @@ public class LevelTests {
 	}
 
 	[Fact]
+	public void J16_BoostKeptThroughFireSets() {
+		GameHost g = Level(9999);
+		WeaponGroupFireControl fc = Get<WeaponGroupFireControl>("FireControl");
+		fc.BoostROF(.02f);   // as a weapon group passes a boost on
+		for (int i = 0; i < 150; i++) {   // as its denial zone runs it: both sets and back
+			fc.WorkFireControl();
+			g.Frames(1);
+		}
+		Assert.Equal(.28f, F<float>(Get<ProjectileWeapon>("BatteryGunC"), "actualRof"), 3);
+		Assert.Equal(.28f, F<float>(Get<ProjectileWeapon>("BatteryGunL"), "actualRof"), 3);
+	}
+
+	[Fact]
 	public void J15_EnemyShieldHealthDeath() {
 		GameHost g = Level();
 		EnemyBase scout = Get<EnemyBase>("Scout");
