@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class RailgunWeapon : WeaponControllerBase {
 	
-	protected virtual void Awake () {
-	
+	protected override void Awake () {
+		base.Awake ();
 	}
 	
 	void Start () {
