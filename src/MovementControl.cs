@@ -179,26 +179,26 @@ public class MovementControl : MonoBehaviour {
 						temp2 = objtomove.position - camTransform.position;
 						temp2.x = orthoSpaceXBounds.x-(camTransform.position.x)+(objtomove.position.x-leftShipBound.position.x);
 						objtomove.position = temp2 + camTransform.position;
-						lastOffset = (objtomove.position-moveFilter.AddSampleAndCalc(objtoMovePos)-camTransform.position); 
+						lastOffset = (objtomove.position-moveFilter.Avg()-camTransform.position); 
 					}
 					
 					else if(rightShipBound.position.x > orthoSpaceXBounds.y){
 						temp2 = objtomove.position - camTransform.position;
 						temp2.x = orthoSpaceXBounds.y-(camTransform.position.x)+(objtomove.position.x-rightShipBound.position.x);
 						objtomove.position = temp2 + camTransform.position;
-						lastOffset = (objtomove.position-moveFilter.AddSampleAndCalc(objtoMovePos)- camTransform.position);
+						lastOffset = (objtomove.position-moveFilter.Avg()- camTransform.position);
 					}
 					if(bottomShipBound.position.z < orthoSpaceZBounds.x){
 						temp2 = objtomove.position-camTransform.position;
 						temp2.z =  orthoSpaceZBounds.x-(camTransform.position.z)+(objtomove.position.z-bottomShipBound.position.z);
 						objtomove.position = temp2+camTransform.position;
-						lastOffset = (objtomove.position-moveFilter.AddSampleAndCalc(objtoMovePos)-camTransform.position);
+						lastOffset = (objtomove.position-moveFilter.Avg()-camTransform.position);
 					}else
 					if(topShipBound.position.z > orthoSpaceZBounds.y){
 						temp2 = objtomove.position-camTransform.position;
 						temp2.z = orthoSpaceZBounds.y-(camTransform.position.z)+(objtomove.position.z-topShipBound.position.z);
 						objtomove.position = temp2+camTransform.position;
-						lastOffset = (objtomove.position-moveFilter.AddSampleAndCalc(objtoMovePos)-camTransform.position);
+						lastOffset = (objtomove.position-moveFilter.Avg()-camTransform.position);
 					}
 					
 					
@@ -212,6 +212,8 @@ public class MovementControl : MonoBehaviour {
 				lastInputPosition = objtoMovePos;
 			}
 		}else{
+			curMoveFinger = -1;
+			lastInputPosition = Vector3.zero;
 			Vector3 vectemp2 =  objtorotate.eulerAngles;
 			vectemp2.z = smoother2.AddSampleAndCalc(0f);
 			objtorotate.eulerAngles = vectemp2;
