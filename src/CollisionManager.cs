@@ -8,7 +8,7 @@ public class CollisionManager : MonoBehaviour
         SphereCollideTest player1 = SphereCollideTest.all[0];
         
         player1.actualCenter = player1.myt.TransformPoint(player1.c.center);
-        player1.actualRadius = player1.c.radius * player1.myt.localScale.x;
+        player1.actualRadius = player1.c.radius * player1.myt.lossyScale.x;
         
         float distToCheck = 0.0f;
         //Go through all sphere tests and decide if they are colliding with our player 1.

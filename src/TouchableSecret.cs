@@ -52,6 +52,7 @@ public class TouchableSecret : MonoBehaviour, IPolyCollider {
 				Vector3 dir = StaticData.currentShipTransform.position - coin.transform.position;
 				coin.ShotData(dir.normalized,0);
 			}
+			Destroy(coinDropPos);
 		}
 	}
 }
