@@ -121,6 +121,47 @@ public class LevelTests {
 	}
 
 	[Fact]
+	public void J14_SineWaveShots() {
+		GameHost g = Level(9999, 10, 1);
+		g.Run("press " + At(OnScreen(Ship.translateContainer)));
+		Assert.True(Fly(g, () => Count("WaveShot(Clone)") > 0, 2));
+		SinusoidalProjectile first = Get<SinusoidalProjectile>("WaveShot(Clone)");
+		SinusoidalProjectile.SineData wave = F<SinusoidalProjectile.SineData[]>(first, "sineWaveData")[0];
+		(float, float) had = (wave.amplitude, wave.frequency);
+		Assert.True(Fly(g, () => Count("WaveShot(Clone)") > 1, 2));
+		Assert.Equal(had, (wave.amplitude, wave.frequency));   // a later shot leaves the earlier one's wave alone
+
+		// paused, the shots stand still
+		g.Run("click PauseButton");
+		Vector3 at = first.transform.position;
+		g.Frames(30);
+		Assert.Equal(at, first.transform.position);
+
+		// and the sidewinders' weave too
+		g = Level(9999, 10, 2);
+		g.Run("press " + At(OnScreen(Ship.translateContainer)));
+		Assert.True(Fly(g, () => Count("Sidewinder(Clone)") > 0, 2));
+		Transform sidewinder = Get<Transform>("Sidewinder(Clone)");
+		g.Run("click PauseButton");
+		Quaternion heading = sidewinder.rotation;
+		g.Frames(30);
+		Assert.Equal(heading, sidewinder.rotation);
+	}
+
+	[Fact]
+	public void J16_BoostKeptThroughFireSets() {
+		GameHost g = Level(9999);
+		WeaponGroupFireControl fc = Get<WeaponGroupFireControl>("FireControl");
+		fc.BoostROF(.02f);   // as a weapon group passes a boost on
+		for (int i = 0; i < 150; i++) {   // as its denial zone runs it: both sets and back
+			fc.WorkFireControl();
+			g.Frames(1);
+		}
+		Assert.Equal(.28f, F<float>(Get<ProjectileWeapon>("BatteryGunC"), "actualRof"), 3);
+		Assert.Equal(.28f, F<float>(Get<ProjectileWeapon>("BatteryGunL"), "actualRof"), 3);
+	}
+
+	[Fact]
 	public void J15_EnemyShieldHealthDeath() {
 		GameHost g = Level();
 		EnemyBase scout = Get<EnemyBase>("Scout");
@@ -244,6 +285,23 @@ public class LevelTests {
 		g.Run("release");
 		Assert.Equal(new[] { "secret-1-1", "secret-1-2" }, StaticData.secretIDsFound);
 		Assert.Equal(5, EngineHost.AllObjects().Count(o => o.name == "Coin(Clone)" && o.activeInHierarchy && Vector3.Distance(o.transform.position, cache.position) < 2.2f));
+		Transform spin = EngineHost.AllObjects().First(o => o.name == "Coin(Clone)" && o.activeInHierarchy).GetComponent<CoinProjectile>().rot.transform;
+		float y = spin.eulerAngles.y;
+		g.Frames(30);
+		Assert.Equal(90, (spin.eulerAngles.y - y + 360) % 360, 0);   // the coins spin at 180 degrees a second
+	}
+
+	[Fact]
+	public void J13_GullFacesItsFlight() {
+		GameHost g = TestGame.New();
+		PolyPrefs.SetBool("feature-environmental", true);
+		EngineHost.LoadScene("level-1-1");
+		Transform gull = Get<Transform>("Gull");
+		g.Frames(60);
+		Vector3 from = gull.position - MovementControl.camCurPos;
+		g.Frames(10);
+		Vector3 heading = (gull.position - MovementControl.camCurPos - from).normalized;
+		Assert.True(Vector3.Dot(heading, gull.forward) > .99f);
 	}
 
 	[Fact]
