@@ -114,11 +114,16 @@ public class LevelEndTests {
 		}
 	}
 
-	// the environment's gulls fly their path; played again, they start from its first waypoint
+	// the environment's gulls face the way they fly; played again, they start from the path's first waypoint
 	[Fact]
-	public void J09_GullFlightPlaysAgain() {
+	public void J09_GullFlight() {
 		GameHost g = Level(() => PolyPrefs.SetBool("feature-environmental", true));
 		WaypointGroup flight = Get("GullFlight").GetComponent<WaypointGroup>();
+		Transform gull = Get("Gull").transform;
+		g.Frames(60);
+		Vector3 from = gull.position - MovementControl.camCurPos;
+		g.Frames(10);
+		Assert.True(Vector3.Dot((gull.position - MovementControl.camCurPos - from).normalized, gull.forward) > .99f);
 		Assert.True(g.Until(() => !flight.enabled, 30));
 		flight.Play(.5f);
 		g.Frames(1);

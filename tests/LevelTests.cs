@@ -292,19 +292,6 @@ public class LevelTests {
 	}
 
 	[Fact]
-	public void J13_GullFacesItsFlight() {
-		GameHost g = TestGame.New();
-		PolyPrefs.SetBool("feature-environmental", true);
-		EngineHost.LoadScene("level-1-1");
-		Transform gull = Get<Transform>("Gull");
-		g.Frames(60);
-		Vector3 from = gull.position - MovementControl.camCurPos;
-		g.Frames(10);
-		Vector3 heading = (gull.position - MovementControl.camCurPos - from).normalized;
-		Assert.True(Vector3.Dot(heading, gull.forward) > .99f);
-	}
-
-	[Fact]
 	public void J19_TouchEnemy() {
 		GameHost g = Level(shield: 9999);
 		TouchDestroyEnemy d = Get<TouchDestroyEnemy>("Drone1");
