@@ -27,13 +27,6 @@ public class SinusoidalWeapon : WeaponControllerBase
 		{
 			barrelDirectionTransform = transform;
 		}
-		
-		sineData = new SinusoidalProjectile.SineData[sineAdditions];
-		
-		for(int i=0;i<sineData.Length;i++)
-		{
-			sineData[i] = new SinusoidalProjectile.SineData();
-		}
 	}
 	
 	public override void Fire()
