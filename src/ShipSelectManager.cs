@@ -230,7 +230,7 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             openWindowAS.Play();
         }
         else if (gbi.strValue == "adcolony") {
-            ValnenexAllSounds.SaveStatesAndPauseSounds();
+            PolyAllSounds.SaveStatesAndPauseSounds();
             AdColonyController.ShowAd();
         } else if (gbi.strValue == "fbinvite") {
 			WorkFacebookClick();
@@ -457,7 +457,7 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
     }
 
     public void OnV4CResult(bool success, string currencyName, int currencyReward) {
-        ValnenexAllSounds.Resume();
+        PolyAllSounds.Resume();
         if (wasRepairAd) {
             wasRepairAd = false;
             if (success) {

@@ -96,13 +96,13 @@ public class VicDeathFooterController : MonoBehaviour,IAdColonyNotification,IGen
         if (optCameOverControl != null) {
             optCameOverControl.PauseCountdown();
         }
-        ValnenexAllSounds.SaveStatesAndPauseSounds();
+        PolyAllSounds.SaveStatesAndPauseSounds();
         AdColonyController.ShowAd();
     }
 
     #region AdColony
     public void OnV4CResult(bool success, string currencyName, int currencyReward) {
-        ValnenexAllSounds.Resume();
+        PolyAllSounds.Resume();
         alreadyWatchedAd = true;
         coinBoostRoot.gameObject.SetActive(false);
         if (success) {

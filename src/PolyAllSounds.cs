@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // Pauses every playing sound (around a video ad) and plays them again afterwards.
-public static class ValnenexAllSounds
+public static class PolyAllSounds
 {
 	private static List<AudioSource> paused = new List<AudioSource>();
 	
