@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using IEnum;
 
 public class ShipController : MonoBehaviour, IPolyCollider
 {
@@ -295,7 +296,7 @@ public class ShipController : MonoBehaviour, IPolyCollider
 					for(int i=0;i<curSecret.intData;i++)
 					{
 						LinearProjectile ply = CoinManager.coinPool.Retrieve();
-						ply.SetDamage(255);
+						ply.SetDamage((int)EnumProjectileBehavior.COIN_DMG);
 						
 						Vector3 rand = Vector3.zero;
 						rand.x = Random.RandomRange(-1f,1f);
@@ -460,7 +461,7 @@ public class ShipController : MonoBehaviour, IPolyCollider
 
 			curShieldRegenF = curShipShield;
 		}
-		else if( c== 255 )
+		else if( c == (int)EnumProjectileBehavior.COIN_DMG )
 		{
 			CoinAdded();
 		}
@@ -472,7 +473,7 @@ public class ShipController : MonoBehaviour, IPolyCollider
 			
 			LevelSetup.ShowSuperIcon(true);
 		}
-		else if( c == 251 )
+		else if( c == (int)EnumProjectileBehavior.UPGRADE_DMG )
 		{
 			weaponGroups[curWeaponGroup].BoostROF(.02f);
 			LevelSetup.ShowPowerupIcon();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using IEnum;
 
 public class TouchableSecret : MonoBehaviour, IPolyCollider {
 	public PolyCollider myCollider;
@@ -43,7 +44,7 @@ public class TouchableSecret : MonoBehaviour, IPolyCollider {
 			for(int i = 0 ; i < coinWorth; ++i ){
 				LinearProjectile coin = CoinManager.coinPool.Retrieve();
 				coin.transform.parent = CoinManager.origParent;
-				coin.SetDamage(255);
+				coin.SetDamage((int)EnumProjectileBehavior.COIN_DMG);
 				Vector3 randDir = Vector3.zero;
 				randDir.x = Random.RandomRange(-1.0f,1.0f);
 				randDir.y = 0;
