@@ -229,7 +229,6 @@ public class EnemyBase : MonoBehaviour, IPolyCollider
             curHP -= dmg;
             if (optHealthBar != null){
                 optHealthBar.gameObject.SetActive(true);
-                float perc = (float)curHP / hp;
                 Vector3 hbScale = optHealthBar.localScale;
                 hbScale.y = curHP*healthStepSize;
                 optHealthBar.localScale = hbScale;

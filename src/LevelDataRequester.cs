@@ -41,15 +41,13 @@ public class LevelDataRequester : MonoBehaviour {
 						
 						object availableO= string.Empty;
 						interactionMap.TryGetValue("Available",out availableO);
-						object availableO2=availableO;
-						bool avail=(bool)availableO2;
+						bool avail=(bool)availableO;
 						object versionO= string.Empty;
 						string tmpStr=versionO.ToString();
 						interactionMap.TryGetValue("Version",out versionO);
 						int vers=-1;
 						int.TryParse(tmpStr, out vers);
-						object tversO=versionO;
-						vers=(int)(long)tversO;
+						vers=(int)(long)versionO;
                         object urlObj = string.Empty;
 						interactionMap.TryGetValue("Url",out urlObj);
 

@@ -200,15 +200,12 @@ public class ShipController : MonoBehaviour, IPolyCollider
 		
 		if(shipShield > 0 && shieldRegenStartTime != Mathf.Infinity)
 		{
-			float elapsed = Time.time - shieldRegenStartTime;
-			
 			curShieldRegenF += Time.deltaTime * rechargeRate;
 			
 			curShipShield = (int)curShieldRegenF;
 			
 			if(curShipShield >= shipShield)
 			{
-				elapsed = Mathf.Infinity;
 				shieldRegenStartTime = Mathf.Infinity;
 				
 				curShipShield = shipShield;
@@ -228,7 +225,6 @@ public class ShipController : MonoBehaviour, IPolyCollider
 			else 
 			{
 				float max = curShipShield*1.0f/shipShield;
-				int dmgRemain = (int)(curShipShield*max);
 
 				
 				if(!shieldGO.activeSelf)
@@ -371,7 +367,7 @@ public class ShipController : MonoBehaviour, IPolyCollider
 		}
 		else
 		{
-			WorkHit((int)pc.intData);
+			WorkHit(pc.intData);
 		}
 	}
 	
@@ -439,8 +435,6 @@ public class ShipController : MonoBehaviour, IPolyCollider
 					hitMaterials[i].SetColor("_Color", hitColor);
 				}
 				nextHitRemoveTime = Time.time + hitDispTime;
-				
-				float val = curShipHealth * (shipHP - healthRotStep);
 				
 				Vector3 lea = healthBarT.localEulerAngles;
 				lea.z = Mathf.Lerp(minHealthRot, maxHealtRot, (float)curShipHealth/(float)shipHP);

@@ -280,9 +280,8 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
                 return;
             }
             purchaseAS.Play();
-            long newCoins = curCoins - shipPurchaseCost;
             curCoinStep = 0;
-            newCoinCount = newCoins;
+            newCoinCount = curCoins - shipPurchaseCost;
             oldCoinCount = curCoins;
             PolyPrefs.SetLong("credits", newCoinCount);
             PolyPrefs.SetBool("ship2-available", true);
@@ -303,9 +302,8 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
             }
 
             purchaseAS.Play();
-            long newCoins = curCoins - shipPurchaseCost;
             curCoinStep = 0;
-            newCoinCount = newCoins;
+            newCoinCount = curCoins - shipPurchaseCost;
             oldCoinCount = curCoins;
             PolyPrefs.SetLong("credits", newCoinCount);
             PolyPrefs.SetBool("ship3-available", true);

@@ -109,7 +109,6 @@ public class VicDeathFooterController : MonoBehaviour,IAdColonyNotification,IGen
             coinLi = 0;
             fromCoinCount = ccoinCount;
             ccoinCount *= 2.0f;
-            long newCoins = (long)ccoinCount;
             long payout = (long)ccoinCount - (long)fromCoinCount;
 
             PolyPrefs.SetLong("credits", PolyPrefs.GetLong("credits") + payout);
