@@ -85,10 +85,10 @@ public class AchievementsController : MonoBehaviour,IGenericButton {
 				}else{
 					tar.optProgBar.transform.parent.gameObject.SetActive(false);
 				}
-				SteelAchievements acvh=SteelAchievements.FindAchievement(achvs[a].achievementID);
-				if (acvh!=null){
-					tar.SetCompareFillBarFromPct(acvh.GetComparison());
-					tar.SetComparePercentLabelFromPct(acvh.GetComparison());
+				SteelAchievements achv=SteelAchievements.FindAchievement(achvs[a].achievementID);
+				if (achv!=null){
+					tar.SetCompareFillBarFromPct(achv.GetComparison());
+					tar.SetComparePercentLabelFromPct(achv.GetComparison());
 				}
 				tar.optACon=this;
 				tar.saReference=achvs[a];

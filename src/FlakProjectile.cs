@@ -21,9 +21,9 @@ public class FlakProjectile : ProjectilBase, IPolySpriteAnim
         explosionAnimation.RegisterReceiver(this);
     }
     
-    public void ShotData(Vector3 explostionLocation, int damagei, float notificationTime)
+    public void ShotData(Vector3 explosionLocation, int damagei, float notificationTime)
     {
-        myT.position = explostionLocation;
+        myT.position = explosionLocation;
         damage = damagei;
         expController.Init();
         SetDamage(damage);

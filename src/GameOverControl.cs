@@ -24,8 +24,8 @@ public class GameOverControl : MonoBehaviour, IGenericButton {
 		noButton.RegisterReceiver(this);
 	}
 
-	float prevCountdownDifference;
-	float ptimeScale;
+	float pausedNextCount;
+	float pausedTimeScale;
 
 	public void ButtonClicked(GenericButtonInterface gbi) {
 		menuSounds.Play();
@@ -59,16 +59,16 @@ public class GameOverControl : MonoBehaviour, IGenericButton {
 
 
 	public void PauseCountdown() {
-		prevCountdownDifference = nextCount;
+		pausedNextCount = nextCount;
 		nextCount = Mathf.Infinity;
-		ptimeScale = Time.timeScale;
+		pausedTimeScale = Time.timeScale;
 		Time.timeScale = 0f;
 		asource.Pause();
 	}
 
 	public void ResumeCountdown() {
-		nextCount = prevCountdownDifference;
-		Time.timeScale = ptimeScale;
+		nextCount = pausedNextCount;
+		Time.timeScale = pausedTimeScale;
 		asource.Play();
 	}
 

@@ -54,12 +54,12 @@ public class LevelDataRequester : MonoBehaviour {
 						object crcO= string.Empty;
                         interactionMap.TryGetValue("CRC",out crcO);
 						
-						string ns=(string)glevelStr;
+						string levelID=(string)glevelStr;
 						long crc=-1;
 						string tcrc=crcO.ToString();
 						long.TryParse(tcrc, out crc);
 						for (int ll=0;ll<LevelSelectCon.levelData.Count;ll++){
-							if (LevelSelectCon.levelData[ll].levelID==ns){
+							if (LevelSelectCon.levelData[ll].levelID==levelID){
 								if (LevelSelectCon.levelData[ll].Version()!=vers){
 									LevelSelectCon.levelData[ll].SetVersion(vers);
 									LevelSelectCon.levelData[ll].SetUpdated(true);

@@ -160,7 +160,7 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
     private int levelSelected = 1;
     private int lastLevelID = -1;
     private int lastDifficultyID= -1;
-    private bool downloadCanceld;
+    private bool downloadCanceled;
     private bool lastShowProgress;
     private bool lastShowLoadScreen;
     private bool alreadyShowedConfirm;
@@ -542,7 +542,7 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
         }
         else if (gbi.strValue == "hangar")
         {
-            StartCoroutine(GoBackTOShipSelect());
+            StartCoroutine(GoBackToShipSelect());
         }
         else if (gbi.strValue == "cancelactivedownload")
         {
@@ -550,7 +550,7 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
             cancelActiveDownload.SetActive(false);
             messageBoxRoot.gameObject.SetActive(false);
             clickSoundAS.Play();
-            downloadCanceld = true;
+            downloadCanceled = true;
             if (www != null)
             {
                 www.Dispose();
@@ -586,7 +586,7 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
         }
     }
     #endregion
-    IEnumerator GoBackTOShipSelect() {
+    IEnumerator GoBackToShipSelect() {
         yield return new WaitForSeconds(0.5f);
         Application.LoadLevel("shipselect");
     }
@@ -654,12 +654,12 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
                     curAssetBundle = null;
                 }
 
-                downloadCanceld = false;
+                downloadCanceled = false;
                 www = WWW.LoadFromCacheOrDownload(urlToUse, versionToUse, crcToUse);
 
                 yield return www;
 
-                if (downloadCanceld == true)
+                if (downloadCanceled == true)
                 {
                     yield break;
                 }
@@ -766,9 +766,9 @@ public class LevelSelectCon : MonoBehaviour, IGenericButton
 
                 if (imgbytes != null && imgbytes.Length > 0)
                 {
-                    Texture2D ll = new Texture2D(1024, 1024);
-                    ll.LoadImage(imgbytes);
-                    loadSprite.atlas.spriteMaterial.mainTexture = ll;
+                    Texture2D loadImage = new Texture2D(1024, 1024);
+                    loadImage.LoadImage(imgbytes);
+                    loadSprite.atlas.spriteMaterial.mainTexture = loadImage;
                 }
                 else
                 {

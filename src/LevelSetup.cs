@@ -119,12 +119,11 @@ public class LevelSetup : MonoBehaviour, IGenericButton{
 
 	public RotateOverTime DELETETHIS;
 
-	FeatureSetting fs = new FeatureSetting();
-	FeatureSetting fs2 = new FeatureSetting();
-	FeatureSetting fs3 = new FeatureSetting();
-	FeatureSetting fs4 = new FeatureSetting();
-	FeatureSetting fs5 = new FeatureSetting();
-	FeatureSetting fs6 = new FeatureSetting();
+	FeatureSetting postEffectsSetting = new FeatureSetting();
+	FeatureSetting lightEffectsSetting = new FeatureSetting();
+	FeatureSetting shadowsSetting = new FeatureSetting();
+	FeatureSetting extraEffectsSetting = new FeatureSetting();
+	FeatureSetting environmentalSetting = new FeatureSetting();
 
 	public static LevelSetup levelSetupSingleton = null;
 
@@ -166,30 +165,30 @@ public class LevelSetup : MonoBehaviour, IGenericButton{
 		StaticData.curLevelMode = levelMode;
 
 		FeatureControlBase.ClearSettings();
-		fs.featureID = "post_effects";
-		fs.prefsID = "feature-post_effects";
-		fs.isEnabled = PolyPrefs.GetBool("feature-post_effects");
-		FeatureControlBase.featureSettings.Add(fs);
+		postEffectsSetting.featureID = "post_effects";
+		postEffectsSetting.prefsID = "feature-post_effects";
+		postEffectsSetting.isEnabled = PolyPrefs.GetBool("feature-post_effects");
+		FeatureControlBase.featureSettings.Add(postEffectsSetting);
 
-		fs2.featureID = "lightEffects";
-		fs2.prefsID = "feature-lighting_effects";
-		fs2.isEnabled = PolyPrefs.GetBool("feature-lighting_effects");
-		FeatureControlBase.featureSettings.Add(fs2);
+		lightEffectsSetting.featureID = "lightEffects";
+		lightEffectsSetting.prefsID = "feature-lighting_effects";
+		lightEffectsSetting.isEnabled = PolyPrefs.GetBool("feature-lighting_effects");
+		FeatureControlBase.featureSettings.Add(lightEffectsSetting);
 
-		fs4.featureID = "shadows";
-		fs4.prefsID = "feature-shadows";
-		fs4.isEnabled = PolyPrefs.GetBool("feature-shadows");
-		FeatureControlBase.featureSettings.Add(fs4);
+		shadowsSetting.featureID = "shadows";
+		shadowsSetting.prefsID = "feature-shadows";
+		shadowsSetting.isEnabled = PolyPrefs.GetBool("feature-shadows");
+		FeatureControlBase.featureSettings.Add(shadowsSetting);
 
-		fs5.featureID = "extraEffects";
-		fs5.prefsID = "feature-extra_effects";
-		fs5.isEnabled = PolyPrefs.GetBool("feature-extra_effects");
-		FeatureControlBase.featureSettings.Add(fs5);
+		extraEffectsSetting.featureID = "extraEffects";
+		extraEffectsSetting.prefsID = "feature-extra_effects";
+		extraEffectsSetting.isEnabled = PolyPrefs.GetBool("feature-extra_effects");
+		FeatureControlBase.featureSettings.Add(extraEffectsSetting);
 
-		fs6.featureID = "environmental";
-		fs6.prefsID = "feature-environmental";
-		fs6.isEnabled = PolyPrefs.GetBool("feature-environmental");
-		FeatureControlBase.featureSettings.Add(fs6);
+		environmentalSetting.featureID = "environmental";
+		environmentalSetting.prefsID = "feature-environmental";
+		environmentalSetting.isEnabled = PolyPrefs.GetBool("feature-environmental");
+		FeatureControlBase.featureSettings.Add(environmentalSetting);
 
 		AdMobController.HideBanner();
 

@@ -20,7 +20,7 @@ public class MovementControl : MonoBehaviour {
 	Transform topShipBound;
 	Transform bottomShipBound;
 	Vector3 lastInputPosition = Vector3.zero;
-	AvgFilterF smoother2 = new AvgFilterF(15);
+	AvgFilterF bankSmoother = new AvgFilterF(15);
 	AvgFilterV3 moveFilter = new AvgFilterV3(8);
 	public float mult =  1f;
 	public float mult2 =  1f;
@@ -33,7 +33,7 @@ public class MovementControl : MonoBehaviour {
 	public static Vector3 camMoveDelta = Vector3.zero;
 	Transform camTransform;
 	public static Vector3 camCurPos = Vector3.zero;
-	Vector3 lastCampPos = Vector3.zero;
+	Vector3 lastCamPos = Vector3.zero;
 
 	void Awake(){
 		Init();
@@ -50,7 +50,7 @@ public class MovementControl : MonoBehaviour {
 		topShipBound = shipController.topBounds;
 		bottomShipBound = shipController.bottomBounds;
 		camTransform = Camera.main.transform;
-		lastCampPos = camTransform.position;
+		lastCamPos = camTransform.position;
 
 		//ForwardPoint
 			Ray orthoForward = orthoViewCamera.ScreenPointToRay(Vector3.zero);
@@ -94,8 +94,8 @@ public class MovementControl : MonoBehaviour {
 		if(Time.timeScale == 0){
 			return;
 		}
-		Vector3 delta = camTransform.position - lastCampPos;
-		lastCampPos = camTransform.position;
+		Vector3 delta = camTransform.position - lastCamPos;
+		lastCamPos = camTransform.position;
 		camMoveDelta = delta;
 		camCurPos = camTransform.position;
 		orthoSpaceZBounds.x += delta.z;
@@ -174,39 +174,39 @@ public class MovementControl : MonoBehaviour {
 				
 				if(nextInputUpdate <= Time.time){
 					objtomove.position = moveFilter.AddSampleAndCalc(objtoMovePos) + lastOffset  + camTransform.position; 
-					Vector3 temp2 = Vector3.zero;
+					Vector3 boundedPos = Vector3.zero;
 					if(leftShipBound.position.x < orthoSpaceXBounds.x){
-						temp2 = objtomove.position - camTransform.position;
-						temp2.x = orthoSpaceXBounds.x-(camTransform.position.x)+(objtomove.position.x-leftShipBound.position.x);
-						objtomove.position = temp2 + camTransform.position;
+						boundedPos = objtomove.position - camTransform.position;
+						boundedPos.x = orthoSpaceXBounds.x-(camTransform.position.x)+(objtomove.position.x-leftShipBound.position.x);
+						objtomove.position = boundedPos + camTransform.position;
 						lastOffset = (objtomove.position-moveFilter.Avg()-camTransform.position); 
 					}
 					
 					else if(rightShipBound.position.x > orthoSpaceXBounds.y){
-						temp2 = objtomove.position - camTransform.position;
-						temp2.x = orthoSpaceXBounds.y-(camTransform.position.x)+(objtomove.position.x-rightShipBound.position.x);
-						objtomove.position = temp2 + camTransform.position;
+						boundedPos = objtomove.position - camTransform.position;
+						boundedPos.x = orthoSpaceXBounds.y-(camTransform.position.x)+(objtomove.position.x-rightShipBound.position.x);
+						objtomove.position = boundedPos + camTransform.position;
 						lastOffset = (objtomove.position-moveFilter.Avg()- camTransform.position);
 					}
 					if(bottomShipBound.position.z < orthoSpaceZBounds.x){
-						temp2 = objtomove.position-camTransform.position;
-						temp2.z =  orthoSpaceZBounds.x-(camTransform.position.z)+(objtomove.position.z-bottomShipBound.position.z);
-						objtomove.position = temp2+camTransform.position;
+						boundedPos = objtomove.position-camTransform.position;
+						boundedPos.z =  orthoSpaceZBounds.x-(camTransform.position.z)+(objtomove.position.z-bottomShipBound.position.z);
+						objtomove.position = boundedPos+camTransform.position;
 						lastOffset = (objtomove.position-moveFilter.Avg()-camTransform.position);
 					}else
 					if(topShipBound.position.z > orthoSpaceZBounds.y){
-						temp2 = objtomove.position-camTransform.position;
-						temp2.z = orthoSpaceZBounds.y-(camTransform.position.z)+(objtomove.position.z-topShipBound.position.z);
-						objtomove.position = temp2+camTransform.position;
+						boundedPos = objtomove.position-camTransform.position;
+						boundedPos.z = orthoSpaceZBounds.y-(camTransform.position.z)+(objtomove.position.z-topShipBound.position.z);
+						objtomove.position = boundedPos+camTransform.position;
 						lastOffset = (objtomove.position-moveFilter.Avg()-camTransform.position);
 					}
 					
 					
 					Vector3 subtZ = objtoMovePos-lastInputPosition;
-					Vector3 vectemp = objtorotate.eulerAngles;
-					vectemp.z = -subtZ.x *mult2;
-					vectemp.z =  smoother2.AddSampleAndCalc(vectemp.z);
-					objtorotate.eulerAngles = vectemp;
+					Vector3 bankAngles = objtorotate.eulerAngles;
+					bankAngles.z = -subtZ.x *mult2;
+					bankAngles.z =  bankSmoother.AddSampleAndCalc(bankAngles.z);
+					objtorotate.eulerAngles = bankAngles;
 					nextInputUpdate = Time.time + inputUpdateInterval;
 				}
 				lastInputPosition = objtoMovePos;
@@ -214,9 +214,9 @@ public class MovementControl : MonoBehaviour {
 		}else{
 			curMoveFinger = -1;
 			lastInputPosition = Vector3.zero;
-			Vector3 vectemp2 =  objtorotate.eulerAngles;
-			vectemp2.z = smoother2.AddSampleAndCalc(0f);
-			objtorotate.eulerAngles = vectemp2;
+			Vector3 bankAngles =  objtorotate.eulerAngles;
+			bankAngles.z = bankSmoother.AddSampleAndCalc(0f);
+			objtorotate.eulerAngles = bankAngles;
 		}
 
 		if(Input.GetMouseButtonUp(0)){

@@ -579,10 +579,10 @@ public class ShipSelectManager : MonoBehaviour, IAdColonyNotification,IGenericBu
         Dictionary<string, object> data = Json.Deserialize(result.Text) as Dictionary<string, object>;
         if (data == null || !data.ContainsKey("to")) return;
         List<object> invitedList = (List<object>)data["to"];
-        int num = invitedList.Count;
-        Debug.Log("FriendRequest returned with: " + num);
-        if (num > 0) {
-            FacebookInviteSuccess(num);
+        int invitedCount = invitedList.Count;
+        Debug.Log("FriendRequest returned with: " + invitedCount);
+        if (invitedCount > 0) {
+            FacebookInviteSuccess(invitedCount);
         }
     }
 

@@ -205,7 +205,7 @@ public virtual float Progress() {
 				LevelBeatAchievement lBeat = new LevelBeatAchievement();
 				LevelNoDamage lNoDmg = new LevelNoDamage();
 				LevelKillAll lKillAll = new LevelKillAll();
-				LevelKillAllNoDmg lChrepyAss = new LevelKillAllNoDmg();
+				LevelKillAllNoDmg lKillAllNoDmg = new LevelKillAllNoDmg();
 				
 				lBeat.achievementID = basePartOfID+"-beat";
 				lBeat.levelID = i;
@@ -219,14 +219,14 @@ public virtual float Progress() {
 				lKillAll.levelID = i;
 				lKillAll.modeID = j;
 				
-				lChrepyAss.achievementID = basePartOfID+"-killAllNoDmg";
-				lChrepyAss.levelID = i;
-				lChrepyAss.modeID = j;
+				lKillAllNoDmg.achievementID = basePartOfID+"-killAllNoDmg";
+				lKillAllNoDmg.levelID = i;
+				lKillAllNoDmg.modeID = j;
 				
 				lBeat.groupID = "Level Completed";
 				lNoDmg.groupID = "Untouchable";
 				lKillAll.groupID = "Rampage";
-				lChrepyAss.groupID = "Godlike";
+				lKillAllNoDmg.groupID = "Godlike";
 					if(j == 1) {//normal mode
 					lBeat.iconName = "levelbeat-easy";
 					lBeat.description = "Beat "+levelIDStr+" on normal difficulty";
@@ -237,9 +237,9 @@ public virtual float Progress() {
 					lKillAll.iconName = "levelKillAll-easy";
 					lKillAll.description = "Kill most enemies in "+levelIDStr+" on normal difficulty";
 					lKillAll.value = 75;
-					lChrepyAss.iconName = "killAllNoDmg-easy";
-					lChrepyAss.description = "Beat "+levelIDStr+" on normal difficulty while taking do damage and destroying most enemies";
-					lChrepyAss.value = 155;
+					lKillAllNoDmg.iconName = "killAllNoDmg-easy";
+					lKillAllNoDmg.description = "Beat "+levelIDStr+" on normal difficulty while taking do damage and destroying most enemies";
+					lKillAllNoDmg.value = 155;
 					} else if(j == 2) { //chalenge
 					lBeat.iconName = "levelbeat-medium";
 					lBeat.description = "Beat "+levelIDStr+" on challenge difficulty";
@@ -250,9 +250,9 @@ public virtual float Progress() {
 					lKillAll.iconName = "levelKillAll-medium";
 					lKillAll.description = "Kill most enemies in "+levelIDStr+" on challenge difficulty";
 					lKillAll.value = 600;
-					lChrepyAss.iconName = "killAllNoDmg-medium";
-					lChrepyAss.description = "Beat "+levelIDStr+" on challenge difficulty while taking do damage and destroying most enemies";
-					lChrepyAss.value = 1000;
+					lKillAllNoDmg.iconName = "killAllNoDmg-medium";
+					lKillAllNoDmg.description = "Beat "+levelIDStr+" on challenge difficulty while taking do damage and destroying most enemies";
+					lKillAllNoDmg.value = 1000;
 					} else {// hard
 					lBeat.iconName = "levelBeat-hard";
 						lBeat.description = "Beat "+levelIDStr+" on hard difficulty";
@@ -263,26 +263,26 @@ public virtual float Progress() {
 					lKillAll.iconName = "levelKillAll-hard";
 						lKillAll.description = "Kill most enemies on "+levelIDStr+" on hard difficulty";
 						lKillAll.value = 30;
-					lChrepyAss.iconName = "killAllNoDmg-hard";
-						lChrepyAss.description = "Beat "+levelIDStr+" on hard while taking do damage and destroying most enemies";
-						lChrepyAss.value = 500;
+					lKillAllNoDmg.iconName = "killAllNoDmg-hard";
+						lKillAllNoDmg.description = "Beat "+levelIDStr+" on hard while taking do damage and destroying most enemies";
+						lKillAllNoDmg.value = 500;
 					}
 				
 				
 				lBeat.iconOverlayText = levelIDStr;
 				lNoDmg.iconOverlayText = levelIDStr;
 				lKillAll.iconOverlayText = levelIDStr;
-				lChrepyAss.iconOverlayText = levelIDStr;
+				lKillAllNoDmg.iconOverlayText = levelIDStr;
 					
 				lBeat.iconColor = Color.white;
 				lNoDmg.iconColor = Color.white;
 				lKillAll.iconColor = Color.white;
-				lChrepyAss.iconColor = Color.white;
+				lKillAllNoDmg.iconColor = Color.white;
 					
 				allAchievements.Add(lBeat);
 				allAchievements.Add(lNoDmg);
 				allAchievements.Add(lKillAll);
-				allAchievements.Add(lChrepyAss);
+				allAchievements.Add(lKillAllNoDmg);
 			}
 			
 			LevelFindAllSecrets lFindAll = new LevelFindAllSecrets();

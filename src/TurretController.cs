@@ -76,14 +76,14 @@ public class TurretController : EnemyBase, ITriggerForward {
 	}
 
 	void Update() {
-		bool fv = true;
+		bool onScreen = true;
 		Vector3 ppos = mainCam.WorldToScreenPoint(shotStartPosition.position);
 
 		if(ppos.x < 0 || ppos.x > screenWidth || ppos.y < 0 || ppos.y > screenHeight) {
-			fv = false;
+			onScreen = false;
 		}
 
-		if(fv && Time.time > nextShotTime && !isBursting) {
+		if(onScreen && Time.time > nextShotTime && !isBursting) {
 			Shoot();
 
 			nextShotTime = Time.time + reloadTime;
@@ -138,9 +138,9 @@ public class TurretController : EnemyBase, ITriggerForward {
 			lp.transform.position = ray.GetPoint(dist);
 			lp.SetDamage(turretDamage);
 
-			Vector3 dirr = (shipTransform.position - lp.transform.position);
+			Vector3 dir = (shipTransform.position - lp.transform.position);
 
-			lp.ShotData(dirr.normalized, projectileSpeed);
+			lp.ShotData(dir.normalized, projectileSpeed);
 			lp.gameObject.SetActive(true);
 		}
 	}

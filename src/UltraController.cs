@@ -20,7 +20,7 @@ public class UltraController : MonoBehaviour {
 
 	private float nextActionTime = Mathf.Infinity;
 
-	private float nextShipSpecifcTime = Mathf.Infinity;
+	private float nextShipSpecificTime = Mathf.Infinity;
 	
 	//these are actions that need to be run in order after the initial explosions
 	//these are too complicated to use PositionEvents with
@@ -102,7 +102,7 @@ public class UltraController : MonoBehaviour {
 			showOver = Mathf.Infinity;
 			if(shipSpecificActions != null && shipSpecificActions.Length > 0){
 				curSSA = 0;
-				nextShipSpecifcTime = 0;
+				nextShipSpecificTime = 0;
 			}else if(afterUltraActions != null && afterUltraActions.Length > 0){
 				nextActionTime = 0;
 				curAUA =0;
@@ -111,7 +111,7 @@ public class UltraController : MonoBehaviour {
 			}
 		}
 
-		if(Time.time >= nextShipSpecifcTime){//time to run the next ship specific action
+		if(Time.time >= nextShipSpecificTime){//time to run the next ship specific action
 			if(curSSA < shipSpecificActions.Length){
 				for(int i =0; i < shipSpecificActions[curSSA].sounds.Length; i++){
 					shipSpecificActions[curSSA].sounds[i].Play();
@@ -130,10 +130,10 @@ public class UltraController : MonoBehaviour {
 					shipSpecificActions[curSSA].animations[i].anim.Play(ac.name);
 				}
 				//set next action
-				nextShipSpecifcTime = Time.time + shipSpecificActions[curSSA].pauseTime;
+				nextShipSpecificTime = Time.time + shipSpecificActions[curSSA].pauseTime;
 				curSSA++;
 			}else{
-				nextShipSpecifcTime = Mathf.Infinity;
+				nextShipSpecificTime = Mathf.Infinity;
 				if(afterUltraActions != null && afterUltraActions.Length > 0){
 					nextActionTime = 0.0f;
 				}else{

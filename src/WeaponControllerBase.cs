@@ -68,7 +68,7 @@ public class WeaponControllerBase : MonoBehaviour
 	protected float nextCooldown = Mathf.Infinity;
 	protected int curBurstCount = 0;
 	
-	bool firstFireRequst = true;
+	bool firstFireRequest = true;
 	protected float startupEndTime;
 	
 	protected Camera perspCam;
@@ -198,10 +198,10 @@ public class WeaponControllerBase : MonoBehaviour
 				
 				if(fire && gameObject.activeInHierarchy)
 				{
-					if(firstFireRequst)
+					if(firstFireRequest)
 					{
 						startupEndTime = Time.time + optStartUp;
-						firstFireRequst = false;
+						firstFireRequest = false;
 					}
 					if(startupEndTime > Time.time)
 					{
