@@ -25,7 +25,7 @@ public static class TitleScene {
 		gs.persistMenuMusic = Clip("mainmenumusic");
 		gs.tweens = new UITweener[] { logoTween, flashTween };
 
-		// tester tools (shared/JOBS.md J26)
+		// tester tools
 		Transform tester = Obj("Tester", ui, -560, 300).transform;
 		string[] ships = { "A11", "N5", "D13" };
 		for (int i = 0; i < ships.Length; i++)
